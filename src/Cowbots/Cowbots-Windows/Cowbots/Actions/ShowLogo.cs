@@ -1,0 +1,27 @@
+namespace Cowbots
+{
+    class ShowLogo : Action
+    {
+        //Fields//
+        Screen screen;
+
+        //Constructors//
+        public ShowLogo(Screen screen)
+            : base(70)
+        {
+            this.screen = screen;
+        }
+
+        public override void Update()
+        {
+            if (iterations == endValue)
+            {
+                Game1.screenManager.ChangeScreen(screen, Game1.screenManager.screens[2], Transition.FadeToBlack, Transition.FadeToBlack, 100, 120);
+                Game1.screenManager.screens[1].Show(Transition.Fade, 1);
+                Delete();
+            }
+
+            base.Update();
+        }
+    }
+}

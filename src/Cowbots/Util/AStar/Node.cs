@@ -1,0 +1,83 @@
+namespace Cowbots
+{
+
+    /// <summary>
+	/// A* Pathfinding Node including its position, cost value (f), movement cost (g), heuristic (h), walkable value, the parent node
+	/// </summary>
+    class Node
+    {
+        #region Fields
+        int g, h, f;
+        bool walkable;
+        Node parent;
+        Microsoft.Xna.Framework.Point position;
+        #endregion
+
+        #region Properties
+        public int G
+        {
+            get { return g; }
+            set { g = value; }
+        }
+
+        public int F
+        {
+            get { return f; }
+        }
+
+        public int H
+        {
+            get { return h; }
+        }
+
+        public bool Walkable
+        {
+            get { return walkable; }
+            set { walkable = value; }
+        }
+
+        public Node Parent
+        {
+            get { return parent; }
+            set { parent = value; }
+        }
+
+        public Microsoft.Xna.Framework.Point Position
+        {
+            get { return position; }
+        }
+        #endregion
+
+        #region Constructors
+        public Node(Microsoft.Xna.Framework.Point position, Microsoft.Xna.Framework.Point target, Microsoft.Xna.Framework.Point startPoint, bool walkable)
+        {
+            this.position = position;
+            h = System.Math.Abs(target.X - position.X + (target.Y - position.Y)) * 10;
+            parent = null;
+            this.walkable = walkable;
+        }
+
+        public Node()
+        {
+
+        }
+        #endregion
+
+        #region Methods
+        public void SetParent(ref Node parent)
+        {
+            this.parent = parent;
+        }
+
+        public void CalculateH(Microsoft.Xna.Framework.Point target)
+        {
+            h = System.Math.Abs(target.X - position.X + (target.Y - position.Y)) * 10;
+        }
+
+        public void CalculateF()
+        {
+            f = g + h;
+        }
+        #endregion
+    }
+}
