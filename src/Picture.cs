@@ -18,6 +18,10 @@ namespace Cowbots
             get { return texture; }
             set { texture = value; }
         }
+        public Picture(Texture2D texture, Vector2 position, float layerDepth)
+            : this(texture, position, layerDepth, 255)
+        {
+        }
         public Picture(Texture2D texture, Vector2 position, float layerDepth, int opacity)
             : base(position, layerDepth)
         {

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 namespace Cowbots
 {
     public class GameManager : DrawableGameComponent
@@ -153,19 +152,19 @@ namespace Cowbots
                     }
 					
 					//pausing
-                    if (Game1.screenManager.screens[(int)ScreenType.Game].ScreenState == ScreenState.Active)
+                    if (Game1.screenManager.screens[(int)Screens.EmptyScreen].ScreenState == ScreenState.Active)
                     {
 						for(int i = 0; i < 4; i++)
 						if (gamePadStates[i].Buttons.Start == ButtonState.Pressed &&
                             previousGamePadStates[i].Buttons.Start == ButtonState.Released &&
-                            Game1.screenManager.screens[(int)ScreenType.Pause].ScreenState == ScreenState.Hidden &&
-                            Game1.screenManager.screens[(int)ScreenType.CutScene].ScreenState == ScreenState.Hidden)
+                            Game1.screenManager.screens[(int)Screens.GamePause].ScreenState == ScreenState.Hidden &&
+                            Game1.screenManager.screens[(int)Screens.GameEnd].ScreenState == ScreenState.Hidden)
 						{			
 								foreach (Player player in players)
 								if(player.PlayerIndex == i)
 								if (player.PlayerType == PlayerType.Player)
 								{
-										Game1.screenManager.screens[(int)ScreenType.Pause].Show(Transition.Fade, 30);
+										Game1.screenManager.screens[(int)Screens.GamePause].Show(Transition.Fade, 30);
 										Game1.screenManager.playerIndexPause = i;
 										
 										if(players.Count == 1)
@@ -261,7 +260,7 @@ namespace Cowbots
                                 else if (!allDied && players.Count == 1)
                                 {
                                     gameWon = false;
-                                    Game1.screenManager.screens[(int)ScreenType.CutScene].Show(Transition.Fade, 100);
+                                    Game1.screenManager.screens[(int)Screens.GameEnd].Show(Transition.Fade, 100);
                                     gameState = GameState.Paused;
                                 }
 
@@ -298,13 +297,13 @@ namespace Cowbots
                                         (players[1].PlayerType == PlayerType.CPU && players[0].Hitpoints > 0))
                                     {
                                         gameWon = true;
-                                        Game1.screenManager.screens[(int)ScreenType.CutScene].Show(Transition.Fade, 100);
+                                        Game1.screenManager.screens[(int)Screens.GameEnd].Show(Transition.Fade, 100);
                                         gameState = GameState.Paused;
                                     }
                                     else
                                     {
                                         gameWon = false;
-                                        Game1.screenManager.screens[(int)ScreenType.CutScene].Show(Transition.Fade, 100);
+                                        Game1.screenManager.screens[(int)Screens.GameEnd].Show(Transition.Fade, 100);
                                         gameState = GameState.Paused;
                                     }
                             }
@@ -927,7 +926,7 @@ namespace Cowbots
                 {
                     gameState = GameState.Paused;
                     gameWon = true;
-                    Game1.screenManager.screens[(int)ScreenType.CutScene].Show(Transition.Fade, 100);
+                    Game1.screenManager.screens[(int)Screens.GameEnd].Show(Transition.Fade, 100);
                 }
 
                 ShowResourcesPanels(true);

@@ -770,7 +770,7 @@ namespace Cowbots
                 switch (Game1.gameType.type)
                 {
                     case Cowbots.Type.Railroad:
-                        if (player.PlayerType == PlayerType.Human || (player.PlayerType == PlayerType.CPU && player.Difficulty == 0))
+                        if (player.PlayerType == PlayerType.Player || (player.PlayerType == PlayerType.CPU && player.Difficulty == 0))
                         {
                             if (Game1.random.Next(5) == 0)
                                 targetIndex = -2;
@@ -819,7 +819,7 @@ namespace Cowbots
                             ChooseRandomTarget();
                         break;
                     case Cowbots.Type.Battle:
-                        if (player.PlayerType == PlayerType.Human || player.Difficulty == 0)
+                        if (player.PlayerType == PlayerType.Player || player.Difficulty == 0)
                         {
                             ChooseRandomTarget();
                             if (targetIndex == -1)
@@ -1120,6 +1120,72 @@ namespace Cowbots
                       player.Map.GridSize, player.Map.Grid,
                       new Point((int)(position.X / (player.Map.MapSize.X / (float)player.Map.GridSize.X)),
                       (int)(position.Z / (player.Map.MapSize.Y / (float)player.Map.GridSize.Y))));
+        }
+
+        void PathFinding(Point target, Point gridSize, Node[,] grid, Point start)
+        {
+            pathParents.Clear();
+            parentIndex = -1;
+
+            if (start.X < 0 || start.Y < 0 || start.X >= gridSize.X || start.Y >= gridSize.Y ||
+                target.X < 0 || target.Y < 0 || target.X >= gridSize.X || target.Y >= gridSize.Y)
+                return;
+
+            //The grid is shared by every unit: clear the parents of the last search
+            foreach (Node node in grid)
+                node.Parent = null;
+
+            Node startNode = grid[start.X, start.Y];
+            Node targetNode = grid[target.X, target.Y];
+            List<Node> open = new List<Node>();
+            List<Node> closed = new List<Node>();
+
+            startNode.G = 0;
+            startNode.CalculateH(target);
+            startNode.CalculateF();
+            open.Add(startNode);
+
+            while (open.Count > 0)
+            {
+                Node current = open[0];
+                foreach (Node node in open)
+                    if (node.F < current.F)
+                        current = node;
+
+                if (current == targetNode)
+                {
+                    pathParents = GetParents(targetNode);
+                    parentIndex = pathParents.Count - 1;
+                    return;
+                }
+
+                open.Remove(current);
+                closed.Add(current);
+
+                for (int x = current.Position.X - 1; x <= current.Position.X + 1; x++)
+                {
+                    for (int y = current.Position.Y - 1; y <= current.Position.Y + 1; y++)
+                    {
+                        if (x < 0 || y < 0 || x >= gridSize.X || y >= gridSize.Y)
+                            continue;
+
+                        Node neighbour = grid[x, y];
+                        if (!neighbour.Walkable || closed.Contains(neighbour))
+                            continue;
+
+                        int g = current.G + CalculateG(current, neighbour);
+                        if (!open.Contains(neighbour))
+                            open.Add(neighbour);
+                        else if (g >= neighbour.G)
+                            continue;
+
+                        neighbour.Parent = current;
+                        neighbour.G = g;
+                        neighbour.CalculateH(target);
+                        neighbour.CalculateF();
+                    }
+                }
+            }
         }
 
         public static int currentPathfindingRobot = 0;

@@ -235,7 +235,7 @@ namespace Cowbots
                 switch (Game1.gameType.type)
                 {
                     case Cowbots.Type.Railroad:
-                        if (player.PlayerType == PlayerType.Human || (player.PlayerType == PlayerType.CPU && player.Difficulty == GameDifficulty.Easy))
+                        if (player.PlayerType == PlayerType.Player || (player.PlayerType == PlayerType.CPU && player.Difficulty == GameDifficulty.Easy))
                         {
                             if (Game1.random.Next(5) == 0 && Game1.gameManager.players[player.EnemyPlayerIndex].Hitpoints > 0)
                                 targetIndex = -2;
@@ -377,7 +377,7 @@ namespace Cowbots
             {
                 if (!hasTarget && unit.Active && unit.Player.EnemyPlayerIndex != player.EnemyPlayerIndex && unit.Hitpoints > 0 && unit.Type != UnitType.MineShaft &&
                     (Game1.gameType.battleType != BattleType.PlayersCoop || unit.Player.EnemyPlayerIndex == -2 || player.EnemyPlayerIndex == -2) &&
-                    (Game1.gameType.type != Type.Battle || !(player.EnemyPlayerIndex == 0 && unit.Position.X < player.Map.MapSize.X / 2 ||
+                    (Game1.gameType.type != Cowbots.Type.Battle || !(player.EnemyPlayerIndex == 0 && unit.Position.X < player.Map.MapSize.X / 2 ||
                     player.EnemyPlayerIndex == 1 && unit.Position.X > player.Map.MapSize.X / 2)))
                     hasTarget = true;
             }
@@ -387,7 +387,7 @@ namespace Cowbots
                 while (player.Map.Units[randomTargetIndex].Player.EnemyPlayerIndex == player.EnemyPlayerIndex || player.Map.Units[randomTargetIndex].Hitpoints <= 0 ||
                     !player.Map.Units[randomTargetIndex].Active || player.Map.Units[randomTargetIndex].Type == UnitType.MineShaft ||
                     (Game1.gameType.battleType == BattleType.PlayersCoop && player.Map.Units[randomTargetIndex].Player.EnemyPlayerIndex != -2 && player.EnemyPlayerIndex != -2) ||
-                    (Game1.gameType.type == Type.Battle && (player.EnemyPlayerIndex == 0 && player.Map.Units[randomTargetIndex].Position.X < player.Map.MapSize.X / 2 ||
+                    (Game1.gameType.type == Cowbots.Type.Battle && (player.EnemyPlayerIndex == 0 && player.Map.Units[randomTargetIndex].Position.X < player.Map.MapSize.X / 2 ||
                     player.EnemyPlayerIndex == 1 && player.Map.Units[randomTargetIndex].Position.X > player.Map.MapSize.X / 2)))
                     randomTargetIndex = Game1.random.Next(player.Map.Units.Count);
                 targetIndex = randomTargetIndex;

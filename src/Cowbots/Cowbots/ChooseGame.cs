@@ -58,7 +58,7 @@ namespace Cowbots
                             Game1.gameType.type = Cowbots.Type.Survival;
                             Game1.gameType.battleType = BattleType.PlayersCoop;
 
-                            Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Cowbots.Screens.Info], Transition.Fade, Transition.Fade,
+                            Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Cowbots.Screens.SelectPlayer], Transition.Fade, Transition.Fade,
                                 CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
                             Game1.soundBank.PlayCue("YesSound");
                             break;

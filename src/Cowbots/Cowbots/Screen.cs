@@ -55,6 +55,11 @@ namespace Cowbots
             set { pictures = value; }
         }
 
+        public Screen(Viewport viewport)
+            : this(viewport, null)
+        {
+        }
+
         public Screen(Viewport viewport, Picture background)
         {
             black = new Picture(Game1.screenManager.content.Load<Texture2D>("Sprites/Screens/Black"), Vector2.Zero, 1, 0);

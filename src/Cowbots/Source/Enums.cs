@@ -40,6 +40,13 @@ namespace Cowbots
         Paused = 2
     }
 
+    enum GameDifficulty
+    {
+        Easy = 0,
+        Normal = 1,
+        Hard = 2
+    }
+
     struct GameType
     {
         public GameDifficulty gameDifficulty;

@@ -144,8 +144,8 @@ namespace Cowbots
 
         internal static void StartNewGame(Screen currentScreen)
         {
-            screenManager.screens[(int)Screens.Menu].Hide(Transition.Fade, 100);
-            screenManager.ChangeScreen(currentScreen, screenManager.screens[(int)Screens.PreGame], Transition.FadeToBlack, 
+            screenManager.screens[(int)Screens.MenuScene].Hide(Transition.Fade, 100);
+            screenManager.ChangeScreen(currentScreen, screenManager.screens[(int)Screens.Loading], Transition.FadeToBlack, 
                 Transition.FadeToBlack, 70, 70);
         }
         

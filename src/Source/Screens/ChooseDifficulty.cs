@@ -72,7 +72,7 @@ namespace Cowbots
                         gamePadStates[Game1.screenManager.playerIndex].Buttons.Back == ButtonState.Pressed &&
                     previousGamePadStates[Game1.screenManager.playerIndex].Buttons.Back == ButtonState.Released)
                     {
-                        Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)ScreenList.ChooseCPU], Transition.Fade, Transition.Fade, 25, 25);
+                        Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.ChooseCPU], Transition.Fade, Transition.Fade, 25, 25);
 
                         Game1.soundBank.PlayCue("NoSound");
                     }

@@ -74,7 +74,7 @@ namespace Cowbots
             screens.Add(new InstructionsF(GraphicsDevice.Viewport));
             screens.Add(new GameEnd(GraphicsDevice.Viewport));
 
-            screens[(int)ScreenList.Logo].Show(Transition.FadeToBlack, 170);
+            screens[(int)Screens.Logo].Show(Transition.FadeToBlack, 170);
 
             base.LoadContent();
         }

@@ -174,7 +174,7 @@ namespace Cowbots
 
                 Game1.soundBank.PlayCue("Explosion");
 
-                if (Game1.gameType.type == Type.Railroad)
+                if (Game1.gameType.type == Cowbots.Type.Railroad)
                 {
                     int choice = Game1.random.Next(3);
 
@@ -216,7 +216,7 @@ namespace Cowbots
         { 
             if (targetIndex == -1)
             {
-                if (Game1.gameType.type == Type.Railroad)
+                if (Game1.gameType.type == Cowbots.Type.Railroad)
                 {
                     if (player.PlayerType == PlayerType.Player || (player.PlayerType == PlayerType.CPU && player.Difficulty == GameDifficulty.Easy))
                     {
@@ -255,10 +255,10 @@ namespace Cowbots
                         }
                     }
                 }
-                else if (Game1.gameType.type == Type.Survival)
+                else if (Game1.gameType.type == Cowbots.Type.Survival)
                     this.ChooseRandomTarget();
 
-                else if (Game1.gameType.type == Type.Battle)
+                else if (Game1.gameType.type == Cowbots.Type.Battle)
                     this.ChooseRandomTarget();
 
             }
@@ -290,7 +290,7 @@ namespace Cowbots
             
                 while (!validPosition)
                 {
-                    if (Game1.gameType.type != Type.Battle)
+                    if (Game1.gameType.type != Cowbots.Type.Battle)
                         randomPosition = new Vector3(Game1.random.Next(50, player.Map.MapSize.X - 50), 0, Game1.random.Next(50, player.Map.MapSize.Y - 50));
                     else
                     {
@@ -304,7 +304,7 @@ namespace Cowbots
 
                     foreach (Obstacle obstacle in player.Map.Obstacles)
                     {
-                        if (Vector3.Distance(randomPosition, obstacle.Position) <= 30 || (Game1.gameType.battleType == BattleType.PlayersCoop && Vector3.Distance(randomPosition, new Vector3(player.Map.MapSize.X / 2, 0, player.Map.MapSize.Y / 2)) >= 100) || (Game1.gameType.type == Type.Battle && Math.Abs(randomPosition.X - player.Map.MapSize.X / 2) <= 30))
+                        if (Vector3.Distance(randomPosition, obstacle.Position) <= 30 || (Game1.gameType.battleType == BattleType.PlayersCoop && Vector3.Distance(randomPosition, new Vector3(player.Map.MapSize.X / 2, 0, player.Map.MapSize.Y / 2)) >= 100) || (Game1.gameType.type == Cowbots.Type.Battle && Math.Abs(randomPosition.X - player.Map.MapSize.X / 2) <= 30))
                             validPosition = false;
                     }
                 }
@@ -382,7 +382,7 @@ namespace Cowbots
             {
                 if (!battleModeValidationCooldown && unit.Active && unit.Player.EnemyPlayerIndex != player.EnemyPlayerIndex && unit.Hitpoints > 0 && unit.Type != UnitType.MineShaft && 
                     Vector3.Distance(position, unit.Position) <= attackDistance && (Game1.gameType.battleType != BattleType.PlayersCoop || unit.Player.EnemyPlayerIndex == -2 || player.EnemyPlayerIndex == -2)
-                    && !(Game1.gameType.type == Type.Battle && ((player.EnemyPlayerIndex == 0 && unit.Position.X < player.Map.MapSize.X / 2) || (player.EnemyPlayerIndex == 1 && unit.Position.X > player.Map.MapSize.X / 2))))
+                    && !(Game1.gameType.type == Cowbots.Type.Battle && ((player.EnemyPlayerIndex == 0 && unit.Position.X < player.Map.MapSize.X / 2) || (player.EnemyPlayerIndex == 1 && unit.Position.X > player.Map.MapSize.X / 2))))
                     battleModeValidationCooldown = true;
             }
 
@@ -390,7 +390,7 @@ namespace Cowbots
             {
                 while (!(player.Map.Units[index].Player.EnemyPlayerIndex != player.EnemyPlayerIndex && player.Map.Units[index].Hitpoints > 0 && player.Map.Units[index].Active && player.Map.Units[index].Type != UnitType.MineShaft && 
                     Vector3.Distance(position, player.Map.Units[index].Position) <= attackDistance && (Game1.gameType.battleType != BattleType.PlayersCoop || player.Map.Units[index].Player.EnemyPlayerIndex == -2 || player.EnemyPlayerIndex == -2)
-                    && !(Game1.gameType.type == Type.Battle && ((player.EnemyPlayerIndex == 0 && player.Map.Units[index].Position.X < player.Map.MapSize.X / 2) || (player.EnemyPlayerIndex == 1 && player.Map.Units[index].Position.X > player.Map.MapSize.X / 2)))))
+                    && !(Game1.gameType.type == Cowbots.Type.Battle && ((player.EnemyPlayerIndex == 0 && player.Map.Units[index].Position.X < player.Map.MapSize.X / 2) || (player.EnemyPlayerIndex == 1 && player.Map.Units[index].Position.X > player.Map.MapSize.X / 2)))))
                     index = Game1.random.Next(player.Map.Units.Count);
 
                 targetIndex = index;

@@ -135,14 +135,14 @@ namespace Cowbots
             this.position = Vector3.Zero;
             this.player = player;
 
-            if (player.EnemyPlayerIndex == PlayerIndex.One)
+            if ((PlayerIndex)player.EnemyPlayerIndex == PlayerIndex.One)
                 this.circle = new Particle(Game1.gameManager.content.Load<Model>("Models/Particles/Circle_Red"),
                     Vector3.Zero, Vector3.Zero, Vector3.Zero, Vector3.Zero, false, 1, -1);
-            else if (player.EnemyPlayerIndex == PlayerIndex.Two)
+            else if ((PlayerIndex)player.EnemyPlayerIndex == PlayerIndex.Two)
                 this.circle = new Particle(Game1.gameManager.content.Load<Model>("Models/Particles/Circle_Blue"),
                     Vector3.Zero, Vector3.Zero, Vector3.Zero, Vector3.Zero, false, 1, -1);
 
-            switch (player.EnemyPlayerIndex)
+            switch ((PlayerIndex)player.EnemyPlayerIndex)
             {
                 case PlayerIndex.One:
                     this.hitpointsBar = new Particle(Game1.gameManager.content.Load<Model>("Models/Particles/Hitpoints_Red"),
