@@ -187,7 +187,7 @@ namespace Cowbots
                                     allDied = false;
 
                             if (!allDied && Game1.gameType.type == Type.Survival &&
-                                currentRound > 0 &&
+                                currentRound > 0 && players.Count == 2 &&
                                 roundIterations >= 80)
                             {
                                 foreach (Player player in players)
@@ -277,6 +277,24 @@ namespace Cowbots
                                     levels[currentRound - 1].Spawn();
                             }
 							#endregion
+
+                            #region Check Caravans
+                            if (Game1.gameType.type != Type.Battle &&
+                                currentRound > 0 &&
+                                roundIterations >= 80)
+                            {
+                                roundIterations = 0;
+
+                                bool caravansAreAlive = false;
+                                foreach (Unit unit in map.Units)
+                                    if (unit.Active && unit.Type == UnitType.Caravan)
+                                        caravansAreAlive = true;
+                                if (!caravansAreAlive && Game1.gameType.type == Type.Railroad)
+                                    ChangeTurn();
+                                else
+                                    hasTriedToStopRoundBecauseOfNoCaravanButFailed = true;
+                            }
+                            #endregion
 							
 							#region Check Battle Gameover
                             if (Game1.gameType.type == Type.Battle &&

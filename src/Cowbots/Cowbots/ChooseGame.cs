@@ -49,7 +49,7 @@ namespace Cowbots
                             else
                             {
                                 Game1.gameType.type = Cowbots.Type.Railroad;
-                                Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Cowbots.Screens.ChooseDifficulty], Transition.Fade,
+                                Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Cowbots.Screens.ChooseCPU], Transition.Fade,
                                     Transition.Fade, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
                                 Game1.soundBank.PlayCue("YesSound");
                             }
@@ -71,7 +71,7 @@ namespace Cowbots
                             else
                             {
                                 Game1.gameType.type = Cowbots.Type.Battle;
-                                Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Cowbots.Screens.ChooseDifficulty], Transition.Fade,
+                                Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Cowbots.Screens.ChooseCPU], Transition.Fade,
                                     Transition.Fade, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
                                 Game1.soundBank.PlayCue("YesSound");
                             }
