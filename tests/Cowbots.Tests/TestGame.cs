@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 
@@ -26,12 +27,30 @@ namespace Cowbots.Tests
             RunOneFrame();
         }
 
+        /// <summary>Program runs one game a process, the tests one a test: the next game's audio starts anew.</summary>
+        protected override void Dispose(bool disposing)
+        {
+            base.Dispose(disposing);
+            FieldInfo audioState = typeof(SoundEffect).GetField("_systemState", BindingFlags.NonPublic | BindingFlags.Static);
+            audioState.SetValue(null, Enum.ToObject(audioState.FieldType, 0));
+        }
+
         public bool Exited { get; private set; }
 
         protected override void OnExiting(object sender, ExitingEventArgs args)
         {
             Exited = true;
             base.OnExiting(sender, args);
+        }
+
+        internal GameManager Manager
+        {
+            get { return gameManager; }
+        }
+
+        internal Player Player(int index)
+        {
+            return gameManager.players[index];
         }
 
         public void Step(int frames = 1)
@@ -42,8 +61,17 @@ namespace Cowbots.Tests
                 GameTime gameTime = new GameTime(total, Frame);
                 FrameworkDispatcher.Update();
                 Update(gameTime);
-                Draw(gameTime);
+                if (i % 10 == 0)
+                    Draw(gameTime);
             }
+        }
+
+        /// <summary>Steps until the condition holds; false if it did not within the frames.</summary>
+        public bool StepUntil(Func<bool> condition, int frames)
+        {
+            for (int i = 0; i < frames && !condition(); i++)
+                Step();
+            return condition();
         }
 
         public void Hold(PlayerIndex pad, GamePadState state, int frames)
@@ -60,6 +88,16 @@ namespace Cowbots.Tests
             Step(settle);
         }
 
+        /// <summary>Moves a menu's selection down (or up), one step at a time.</summary>
+        public void Down(int times, Buttons direction = Buttons.DPadDown)
+        {
+            for (int i = 0; i < times; i++)
+            {
+                Hold(PlayerIndex.One, new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, direction), 1);
+                Step(15);
+            }
+        }
+
         internal Screen Screen(Screens screen)
         {
             return screenManager.screens[(int)screen];
@@ -70,11 +108,78 @@ namespace Cowbots.Tests
             return Screen(screen).ScreenState == ScreenState.Active;
         }
 
+        /// <summary>The text of the pop-up on screen, or null.</summary>
+        public string PopUpText()
+        {
+            foreach (Screen screen in screenManager.screens)
+                if (screen is PopUp)
+                    return screen.InteractiveTexts[0].Text;
+            return null;
+        }
+
+        internal static T Field<T>(object instance, string name)
+        {
+            return (T)instance.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(instance);
+        }
+
+        /// <summary>The arms are out and the player on turn can pick a card.</summary>
+        public bool CardsOut(int turn)
+        {
+            return gameManager.currentPlayerTurn == turn && Field<bool>(gameManager, "cardsActive");
+        }
+
         /// <summary>Start on the Splash, then the main menu.</summary>
         public void ToMainMenu()
         {
             Step(700);
             Press(Buttons.Start);
+        }
+
+        /// <summary>From the start: the main menu, Play Game, the mode at that index of ChooseGame, then A.</summary>
+        public void ChooseGame(int mode)
+        {
+            ToMainMenu();
+            Press(Buttons.A);
+            Down(mode);
+            Press(Buttons.A);
+        }
+
+        /// <summary>Survival, alone or with pad Two joined, up to the first card phase.</summary>
+        public void StartSurvival(bool twoPlayers = false)
+        {
+            ChooseGame(1);
+            if (twoPlayers)
+                Press(Buttons.Start, PlayerIndex.Two);
+            Press(Buttons.A, PlayerIndex.One, 1);
+            StepUntil(() => CardsOut(0), 900);
+        }
+
+        /// <summary>Bought: Railroad (0) or Battle (2) against the CPU of that difficulty, or against pad Two.</summary>
+        public void StartVersus(int mode, int difficulty = -1)
+        {
+            Guide.IsTrialMode = false;
+            ChooseGame(mode);
+            if (difficulty >= 0)
+            {
+                Press(Buttons.A);
+                Down(difficulty);
+            }
+            else
+            {
+                Down(1);
+                Press(Buttons.A);
+                Press(Buttons.Start, PlayerIndex.Two);
+            }
+            Press(Buttons.A, PlayerIndex.One, 1);
+            StepUntil(() => CardsOut(0), 900);
+        }
+
+        /// <summary>Plays (A) or passes (X) the selected card on the human turn and waits for the next turn.</summary>
+        public void PlayCard(Buttons button = Buttons.A, PlayerIndex pad = PlayerIndex.One)
+        {
+            int turn = gameManager.currentPlayerTurn;
+            Press(button, pad, 1);
+            StepUntil(() => gameManager.currentPlayerTurn != turn, 300);
         }
     }
 }
