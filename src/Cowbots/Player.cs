@@ -244,7 +244,7 @@ namespace Cowbots
                             name = "Player 1";
                         else
                         {
-                            if (Game1.gameManager.players.Count == 1)
+                            if (Game1.gameManager.players.Count == 0)
                                 name = "Player 1";
                             else
                                 name = "Player 2";
@@ -258,7 +258,7 @@ namespace Cowbots
                         name = "Player 1";
                     else
                     {
-                        if (Game1.gameManager.players.Count == 1)
+                        if (Game1.gameManager.players.Count == 0)
                             name = "Player 1";
                         else
                             name = "Player 2";
