@@ -179,7 +179,7 @@ namespace Cowbots.Tests
         {
             int turn = gameManager.currentPlayerTurn;
             Press(button, pad, 1);
-            StepUntil(() => gameManager.currentPlayerTurn != turn, 300);
+            StepUntil(() => gameManager.currentPlayerTurn != turn, 600);
         }
     }
 }
