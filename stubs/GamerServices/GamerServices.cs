@@ -23,10 +23,10 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public class SignedInGamer
     {
-        public PlayerIndex PlayerIndex { get; internal set; }
-        public string Gamertag { get; internal set; }
-        public bool IsSignedInToLive { get; internal set; }
-        public GamerPrivileges Privileges { get; internal set; }
+        public PlayerIndex PlayerIndex { get; }
+        public string Gamertag { get; }
+        public bool IsSignedInToLive { get; }
+        public GamerPrivileges Privileges { get; }
     }
 
     public class Gamer

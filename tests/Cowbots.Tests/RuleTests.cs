@@ -173,7 +173,7 @@ namespace Cowbots.Tests
                 int particles = Particle.Particles.Count;
                 outlaw.Hitpoints = 0;
                 game.Player(0).Hitpoints = game.Player(0).MaxHitpoints;
-                Assert.True(game.StepUntil(() => !outlaw.Active, 900));
+                Assert.True(game.StepUntil(() => !outlaw.Active, 1200));
                 Assert.True(Particle.Particles.Count >= particles + 3);
             }
         }

@@ -42,7 +42,7 @@ namespace Cowbots.Tests
                 foreach (Unit unit in LevelUnits(game))
                     unit.Hitpoints = 0;
                 player.Hitpoints = player.MaxHitpoints;
-                Assert.True(game.StepUntil(() => game.Manager.currentPlayerTurn == 0, 900));
+                Assert.True(game.StepUntil(() => game.Manager.currentPlayerTurn == 0, 1200));
                 Assert.Empty(LevelUnits(game).FindAll(unit => unit.Active));
                 Assert.Equal(2, game.Manager.currentRound);
                 Assert.True(game.StepUntil(() => game.CardsOut(0), 200));

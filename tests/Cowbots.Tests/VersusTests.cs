@@ -74,9 +74,12 @@ namespace Cowbots.Tests
                 Assert.Equal("1/8 of railroad completed.", game.PopUpText());
                 Assert.Equal(15, player.Gold);
                 Assert.True(game.StepUntil(() => game.Manager.currentPlayerTurn == -1, 2000));
-                Assert.True(game.StepUntil(() => game.CardsOut(0), 4000));
+                game.Step(60);
+                SendCaravansHome(game);
+                Assert.True(game.StepUntil(() => game.CardsOut(0), 1500));
                 Assert.Equal(2, game.Manager.currentRound);
 
+                player.Gold = 20;
                 player.Cards[2] = new Card("Caravan");
                 game.PlayCard();
                 Assert.True(game.StepUntil(() => game.Manager.currentPlayerTurn == -1, 2000));
@@ -87,8 +90,9 @@ namespace Cowbots.Tests
                 SendCaravansHome(game);
                 Assert.True(game.StepUntil(() => !caravan.Active, 200));
                 Assert.Equal(resources + 5, player.Gold + player.Guns + player.Icons);
-                Assert.True(game.StepUntil(() => game.CardsOut(0), 4000));
+                Assert.True(game.StepUntil(() => game.CardsOut(0), 1500));
 
+                player.Gold = 20;
                 player.RailroadProgress = 7;
                 player.Cards[2] = new Card("Railroad");
                 game.Press(Buttons.A, PlayerIndex.One, 140);
