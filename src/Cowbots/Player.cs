@@ -1023,7 +1023,7 @@ namespace Cowbots
             }
 
             Card card;
-            if (!allowRailroadCard && Game1.gameType.type == Type.Survival && Game1.random.Next(4) == 0)
+            if (!allowRailroadCard && Game1.gameType.type == Type.Railroad && Game1.random.Next(4) == 0)
                 card = new Card("Railroad");
             else
                 card = new Card(Card.Deck[Game1.random.Next(Card.Deck.Count)].Name);

@@ -78,6 +78,16 @@ namespace Cowbots.Tests
                     Assert.False(battle.ContainsKey(name), name);
                 Assert.Equal(2 * survival["Outlaw"], battle["Outlaw"]);
                 Assert.Equal(survival["Bandito"], battle["Bandito"]);
+
+                Deck(Type.Survival);
+                player.Cards.Clear();
+                for (int i = 0; i < 400; i++)
+                    Assert.NotEqual("Railroad", player.GiveCard().Name);
+                Deck(Type.Railroad);
+                bool dealt = false;
+                for (int i = 0; i < 400 && !dealt; i++)
+                    dealt = player.GiveCard().Name == "Railroad";
+                Assert.True(dealt);
             }
         }
 
