@@ -767,7 +767,7 @@ namespace Cowbots
                     // Check for hits against units
                     foreach (Unit unit in map.Units)
                     {
-                        if (Vector3.Distance(bullet.Position, unit.Position) <= 16.0f &&
+                        if (bullet.Active && Vector3.Distance(bullet.Position, unit.Position) <= 16.0f &&
                             unit.Player.enemyPlayerIndex != enemyPlayerIndex &&
                             (unit.Player.enemyPlayerIndex == -2 || Game1.gameType.battleType != BattleType.PlayersCoop) &&
                             unit.Active && unit.Hitpoints > 0)
@@ -812,7 +812,7 @@ namespace Cowbots
                     // Check for hits against obstacles
                     foreach (Obstacle obstacle in map.Obstacles)
                     {
-                        if ((Vector3.Distance(bullet.Position, obstacle.Position) <= 16.0f &&
+                        if ((bullet.Active && Vector3.Distance(bullet.Position, obstacle.Position) <= 16.0f &&
                             obstacle.Type != ObstacleType.Building &&
                             obstacle.Type != ObstacleType.Fence) ||
                             (obstacle.Type == ObstacleType.Fence &&
@@ -857,7 +857,7 @@ namespace Cowbots
                     // Check for hits against units
                     foreach (Unit unit in map.Units)
                     {
-                        if (Vector3.Distance(rocket.Position, unit.Position) <= 16.0f &&
+                        if (rocket.Active && Vector3.Distance(rocket.Position, unit.Position) <= 16.0f &&
                             unit.Player.enemyPlayerIndex != enemyPlayerIndex &&
                             (unit.Player.enemyPlayerIndex == -2 || Game1.gameType.battleType != BattleType.PlayersCoop) &&
                             unit.Active && unit.Hitpoints > 0)
@@ -908,7 +908,7 @@ namespace Cowbots
                     // Check for hits against obstacles
                     foreach (Obstacle obstacle in map.Obstacles)
                     {
-                        if ((Vector3.Distance(rocket.Position, obstacle.Position) <= 16.0f &&
+                        if ((rocket.Active && Vector3.Distance(rocket.Position, obstacle.Position) <= 16.0f &&
                             obstacle.Type != ObstacleType.Building &&
                             obstacle.Type != ObstacleType.Fence) ||
                             (obstacle.Type == ObstacleType.Fence &&
@@ -982,6 +982,7 @@ namespace Cowbots
             {
                 if (Vector3.Distance(projectile.Position, unit.Position) <= 50.0f &&
                             unit.Player.enemyPlayerIndex != enemyPlayerIndex &&
+                            (unit.Player.enemyPlayerIndex == -2 || Game1.gameType.battleType != BattleType.PlayersCoop) &&
                             unit.Active && unit.Hitpoints > 0)
                 {
                     unit.Hitpoints -= (int)((rocketDamage * 5.0f) / Vector3.Distance(projectile.Position, unit.Position));
@@ -1000,7 +1001,7 @@ namespace Cowbots
                 }
             }
 
-            if (projectile.Active &&
+            if (Game1.gameManager.players.Count == 2 &&
                         Vector3.Distance(projectile.Position, Game1.gameManager.players[enemyPlayerIndex].position) <= 50.0f &&
                         Game1.gameType.battleType != BattleType.PlayersCoop &&
                         Game1.gameManager.players[enemyPlayerIndex].currentTopAnimation != TopAnimations.Die)

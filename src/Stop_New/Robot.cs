@@ -343,7 +343,7 @@ namespace Cowbots
                     }
                     foreach (Unit u in player.Map.Units)
                     {
-                        if (u.Player.EnemyPlayerIndex != player.EnemyPlayerIndex && u.Hitpoints > 0 &&
+                        if (current.Active && u.Player.EnemyPlayerIndex != player.EnemyPlayerIndex && u.Hitpoints > 0 &&
                             (u.Player.EnemyPlayerIndex == -2 || player.EnemyPlayerIndex == -2 || (Game1.gameType.battleType != BattleType.PlayersCoop)))
                         {
                             if (Vector3.Distance(new Vector3(current.Position.X, 12, current.Position.Z),
@@ -368,7 +368,7 @@ namespace Cowbots
 
                     foreach (Obstacle o in player.Map.Obstacles)
                     {
-                        if ((Vector3.Distance(new Vector3(current.Position.X, 12, current.Position.Z),
+                        if ((current.Active && Vector3.Distance(new Vector3(current.Position.X, 12, current.Position.Z),
                             o.Position) <= 16 && o.Type != ObstacleType.Building && o.Type != ObstacleType.Fence) ||
                             (o.Type == ObstacleType.Fence && current.Active && Math.Abs(current.Position.X - player.Map.MapSize.X / 2) <= 10 &&
                                                            current.Position.Z > 0 && current.Position.Z < player.Map.MapSize.Y))
@@ -431,7 +431,7 @@ namespace Cowbots
                     }
                     foreach (Unit u in player.Map.Units)
                     {
-                        if (u.Player.EnemyPlayerIndex != player.EnemyPlayerIndex && u.Hitpoints > 0 &&
+                        if (current.Active && u.Player.EnemyPlayerIndex != player.EnemyPlayerIndex && u.Hitpoints > 0 &&
                              (u.Player.EnemyPlayerIndex == -2 || player.EnemyPlayerIndex == -2 || (Game1.gameType.battleType != BattleType.PlayersCoop)))
                         {
                             if (Vector3.Distance(new Vector3(current.Position.X, 12, current.Position.Z),
@@ -474,7 +474,7 @@ namespace Cowbots
 
                     foreach (Obstacle o in player.Map.Obstacles)
                     {
-                        if ((Vector3.Distance(new Vector3(current.Position.X, 12, current.Position.Z),
+                        if ((current.Active && Vector3.Distance(new Vector3(current.Position.X, 12, current.Position.Z),
                             o.Position) <= 16 && o.Type != ObstacleType.Building && o.Type != ObstacleType.Fence) ||
                             (o.Type == ObstacleType.Fence && current.Active && Math.Abs(current.Position.X - player.Map.MapSize.X / 2) <= 10 &&
                                                            current.Position.Z > 0 && current.Position.Z < player.Map.MapSize.Y))

@@ -175,11 +175,23 @@ namespace Cowbots.Tests
                 grid[10, 19].Walkable = false;
                 Assert.Empty(Path(robot, grid, new Point(5, 5), new Point(15, 5)));
                 Assert.Equal(-1, TestGame.Field<int>(robot, "parentIndex"));
+                grid[10, 0].Walkable = grid[10, 19].Walkable = true;
+                Assert.Contains(Path(robot, grid, new Point(5, 15), new Point(18, 2)), node => node.Position == new Point(10, 0));
 
                 game.PlayCard(Buttons.X);
                 Level level = TestGame.Field<List<Level>>(game.Manager, "levels")[0];
                 Unit outlaw = null;
                 Assert.True(game.StepUntil(() => (outlaw = game.Player(0).Map.Units.Find(unit => unit.Active && unit.Type == UnitType.Outlaw)) != null, 200));
+                game.Manager.SpawnUnit(UnitType.Bandito, game.Player(0));
+                game.Manager.SpawnUnit(UnitType.Bandito, game.Player(0));
+                List<Unit> crowd = game.Player(0).Map.Units.FindAll(unit => unit.Active && unit.Player == game.Player(0));
+                Vector3 spot = new Vector3(100, 0, 100);
+                TestGame.Place(crowd[0], spot);
+                TestGame.Place(crowd[1], spot + new Vector3(4, 0, 0));
+                int hitpoints = crowd[0].Hitpoints;
+                TestGame.Field<List<Projectile>>(outlaw, "bullets")[0].Shoot(spot + new Vector3(2, 17, 0), MathHelper.Pi);
+                game.Step();
+                Assert.Single(crowd, unit => unit.Hitpoints < hitpoints);
                 int particles = Particle.Particles.Count;
                 outlaw.Hitpoints = 0;
                 game.Player(0).Hitpoints = game.Player(0).MaxHitpoints;

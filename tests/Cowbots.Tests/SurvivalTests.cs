@@ -120,6 +120,16 @@ namespace Cowbots.Tests
                 Assert.Equal(-1, game.Manager.currentPlayerTurn);
 
                 Player survivor = game.Player(0);
+                game.Manager.SpawnUnit(UnitType.Outlaw, game.Manager.survivalPlayer);
+                game.Manager.SpawnUnit(UnitType.Bandito, game.Player(1));
+                Vector3 spot = new Vector3(100, 0, 100);
+                Unit partnerUnit = survivor.Map.Units.Find(unit => unit.Active && unit.Player == game.Player(1));
+                TestGame.Place(LevelUnits(game).Find(unit => unit.Active), spot);
+                TestGame.Place(partnerUnit, spot + new Vector3(0, 0, 20));
+                int hitpoints = partnerUnit.Hitpoints;
+                TestGame.Field<List<Projectile>>(survivor, "rockets")[0].Shoot(spot + new Vector3(0, 12, 0), MathHelper.Pi);
+                game.Step();
+                Assert.Equal(hitpoints, partnerUnit.Hitpoints);
                 game.Step(10);
                 game.Player(1).Hitpoints = 0;
                 game.Step(2);

@@ -122,6 +122,12 @@ namespace Cowbots.Tests
             return (T)instance.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(instance);
         }
 
+        /// <summary>Puts the unit at the position, where a shot can be fired at it.</summary>
+        internal static void Place(Unit unit, Vector3 position)
+        {
+            typeof(Unit).GetField("position", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(unit, position);
+        }
+
         /// <summary>The arms are out and the player on turn can pick a card.</summary>
         public bool CardsOut(int turn)
         {

@@ -119,7 +119,16 @@ namespace Cowbots.Tests
                 Assert.InRange(Vector3.Distance(bandito.Position, mineShaft.Position), 44, 46);
 
                 Assert.True(game.StepUntil(() => game.Manager.currentPlayerTurn == -1, 2000));
-                game.Player(1).Hitpoints = 0;
+                Player enemy = game.Player(1);
+                game.Manager.SpawnUnit(UnitType.Outlaw, enemy);
+                Vector3 spot = new Vector3(100, 0, 100);
+                TestGame.Place(units.Find(unit => unit.Active && unit.Player == enemy && unit.Type == UnitType.Outlaw), spot);
+                enemy.Position = spot + new Vector3(0, 0, 20);
+                enemy.Hitpoints = enemy.MaxHitpoints;
+                TestGame.Field<List<Projectile>>(player, "rockets")[0].Shoot(spot + new Vector3(0, 12, 0), MathHelper.Pi);
+                game.Step();
+                Assert.True(enemy.Hitpoints < enemy.MaxHitpoints);
+                enemy.Hitpoints = 0;
                 Assert.True(game.StepUntil(() => game.Shows(Screens.GameEnd), 300));
                 Assert.True(game.Manager.gameWon);
             }

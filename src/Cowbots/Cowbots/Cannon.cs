@@ -116,7 +116,7 @@ namespace Cowbots
 
                     foreach (Unit unit in player.Map.Units)
                     {
-                        if (unit.Player.EnemyPlayerIndex != player.EnemyPlayerIndex && unit.Hitpoints > 0 && (unit.Player.EnemyPlayerIndex == -2
+                        if (cannonBall.Active && unit.Player.EnemyPlayerIndex != player.EnemyPlayerIndex && unit.Hitpoints > 0 && (unit.Player.EnemyPlayerIndex == -2
                             || player.EnemyPlayerIndex == -2 || Game1.gameType.battleType != BattleType.PlayersCoop))
                         {
                             if (Vector3.Distance(new Vector3(cannonBall.Position.X, 12, cannonBall.Position.Z), unit.Position) <= 16)
@@ -147,7 +147,7 @@ namespace Cowbots
                     }
                     foreach (Obstacle o in player.Map.Obstacles)
                     {
-                        if (Vector3.Distance(new Vector3(cannonBall.Position.X, 12, cannonBall.Position.Z), o.Position) <= 16
+                        if (cannonBall.Active && Vector3.Distance(new Vector3(cannonBall.Position.X, 12, cannonBall.Position.Z), o.Position) <= 16
                             && o.Type != ObstacleType.Building && o.Type != ObstacleType.Fence ||
                             o.Type == ObstacleType.Fence && cannonBall.Active && Math.Abs(cannonBall.Position.X - player.Map.MapSize.X / 2) <= 10
                             && cannonBall.Position.Z > 0 && cannonBall.Position.Z < player.Map.MapSize.Y)

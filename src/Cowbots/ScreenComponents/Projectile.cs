@@ -84,7 +84,7 @@ namespace Cowbots
         {
             particle.Position = position;
             this.rotation = rotation;
-            particle.Velocity = new Microsoft.Xna.Framework.Vector3((float)System.Math.Sin(rotation) * speed, (float)System.Math.Cos(heightRotation) * speed, (float)System.Math.Cos(rotation) * speed);
+            particle.Velocity = new Microsoft.Xna.Framework.Vector3((float)System.Math.Sin(rotation) * (float)System.Math.Sin(heightRotation) * speed, (float)System.Math.Cos(heightRotation) * speed, (float)System.Math.Cos(rotation) * (float)System.Math.Sin(heightRotation) * speed);
             particle.Rotation = new Microsoft.Xna.Framework.Vector3(rotation + (float)System.Math.PI / 2, 0, (float)System.Math.PI / 2);
             particle.Alpha = 1f;
             active = true;

@@ -112,7 +112,7 @@ namespace Cowbots
 
                     foreach (Unit unit in player.Map.Units)
                     {
-                        if (unit.Player.EnemyPlayerIndex != player.EnemyPlayerIndex && unit.Hitpoints > 0 && (unit.Player.EnemyPlayerIndex == -2 || player.EnemyPlayerIndex == -2 || Game1.gameType.battleType != BattleType.PlayersCoop) && Vector3.Distance(projectile.Position, unit.Position) <= 20)
+                        if (projectile.Active && unit.Player.EnemyPlayerIndex != player.EnemyPlayerIndex && unit.Hitpoints > 0 && (unit.Player.EnemyPlayerIndex == -2 || player.EnemyPlayerIndex == -2 || Game1.gameType.battleType != BattleType.PlayersCoop) && Vector3.Distance(projectile.Position, unit.Position) <= 20)
                         {
                             unit.Hitpoints -= damage;
 
@@ -137,7 +137,7 @@ namespace Cowbots
 
                     foreach (Obstacle obstacle in player.Map.Obstacles)
                     {
-                        if ((Vector3.Distance(projectile.Position, obstacle.Position) <= 20 && (obstacle.Type != ObstacleType.Building && obstacle.Type != ObstacleType.Fence)) ||
+                        if ((projectile.Active && Vector3.Distance(projectile.Position, obstacle.Position) <= 20 && (obstacle.Type != ObstacleType.Building && obstacle.Type != ObstacleType.Fence)) ||
                             (obstacle.Type == ObstacleType.Fence && projectile.Active && Math.Abs(projectile.Position.X - player.Map.MapSize.X / 2) <= 10 && projectile.Position.Z > 0 && projectile.Position.Z < player.Map.MapSize.Y))
                         {
                             new Obstacle.RecieveDamage(obstacle);

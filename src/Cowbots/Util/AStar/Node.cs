@@ -52,7 +52,7 @@ namespace Cowbots
         public Node(Microsoft.Xna.Framework.Point position, Microsoft.Xna.Framework.Point target, Microsoft.Xna.Framework.Point startPoint, bool walkable)
         {
             this.position = position;
-            h = System.Math.Abs(target.X - position.X + (target.Y - position.Y)) * 10;
+            h = (System.Math.Abs(target.X - position.X) + System.Math.Abs(target.Y - position.Y)) * 10;
             parent = null;
             this.walkable = walkable;
         }
@@ -71,7 +71,7 @@ namespace Cowbots
 
         public void CalculateH(Microsoft.Xna.Framework.Point target)
         {
-            h = System.Math.Abs(target.X - position.X + (target.Y - position.Y)) * 10;
+            h = (System.Math.Abs(target.X - position.X) + System.Math.Abs(target.Y - position.Y)) * 10;
         }
 
         public void CalculateF()
