@@ -122,7 +122,7 @@ namespace Cowbots.Tests
             return (T)instance.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(instance);
         }
 
-        /// <summary>Puts the unit at the position, where a shot can be fired at it.</summary>
+        /// <summary>Puts the unit at the position.</summary>
         internal static void Place(Unit unit, Vector3 position)
         {
             typeof(Unit).GetField("position", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(unit, position);

@@ -57,7 +57,7 @@ namespace Cowbots.Tests
             Map map = game.Player(0).Map;
             foreach (Unit unit in map.Units)
                 if (unit.Active && unit.Type == UnitType.Caravan)
-                    typeof(Unit).GetField("position", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(unit,
+                    TestGame.Place(unit,
                         unit.Player.EnemyPlayerIndex == 1 ? new Vector3(map.MapSize.X - 30, 0, map.MapSize.Y - map.MapSize.Y / 3) : new Vector3(30, 0, map.MapSize.Y / 3));
         }
 
