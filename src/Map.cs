@@ -1,153 +1,223 @@
 using System;
+using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-
 namespace Cowbots
 {
-    class Obstacle
+    class Map
     {
-        Vector3 position;
         TextureModel model;
+        Color lightColor;
+        Color ambientColor;
 
-        Map map;
-        Rectangle bounds;
-        ObstacleType obstacleType;
+        Vector3 position;
+        Point gridSize;
+        Point mapSize;
+        List<Obstacle> obstacles;
 
-        public Rectangle Bounds
+        Node[,] grid;
+
+        List<Unit> units;
+
+        public Color LightColor
         {
-            get { return bounds; }
+            get { return lightColor; }
         }
 
-        public Vector3 Position
+        public Color AmbientColor
         {
-            get { return position; }
+            get { return ambientColor; }
         }
 
-        public ObstacleType Type
+        public Point GridSize
         {
-            get { return obstacleType; }
+            get { return gridSize; }
         }
 
-        public Obstacle(Map map, Vector3 position, ObstacleType obstacleType)
+        public Point MapSize
         {
-            this.map = map;
-            this.position = position;
-            this.obstacleType = obstacleType;
-            switch (obstacleType)
+            get { return mapSize; }
+        }
+
+        public List<Obstacle> Obstacles
+        {
+            get { return obstacles; }
+            set { obstacles = value; }
+        }
+
+        public Node[,] Grid
+        {
+            get { return grid; }
+            set { grid = value; }
+        }
+
+        public List<Unit> Units
+        {
+            get { return units; }
+            set { units = value; }
+        }
+
+        public Map()
+        {
+            gridSize = new Point(20, 20);
+            mapSize = new Point(500, 500);
+
+            lightColor = new Color(100, 100, 80);
+            ambientColor = new Color(180, 180, 180);
+
+            position = new Vector3(mapSize.X / 2, 0, mapSize.Y / 2);
+
+            int n = Game1.random.Next(1, 4);
+
+            model = new TextureModel(Game1.gameManager.content.Load<Model>("Models/Environment/Map_0" + n.ToString()), Matrix.CreateTranslation(position),
+                lightColor.ToVector4(), ambientColor.ToVector4(), 0, 16);
+
+            obstacles = new List<Obstacle>();
+
+            grid = new Node[gridSize.X, gridSize.Y];
+
+            for (int i = 0; i < gridSize.X; i++)
             {
-                case ObstacleType.Cactus:
-                    model = new TextureModel(
-                        Game1.gameManager.content.Load<Model>(
-                        @"Models/Environment/Cactus/Cactus_" + Game1.random.Next(2).ToString()),
-                        Matrix.CreateScale((float)Game1.random.NextDouble() / 10 + 0.9f) * Matrix.CreateRotationY((float)Game1.random.NextDouble() * MathHelper.TwoPi) * Matrix.CreateTranslation(position),
-                        map.LightColor.ToVector4(),
-                        map.AmbientColor.ToVector4(),
-                        0, 16);
-                    bounds = new Rectangle((int)(position.X - 10), (int)(position.Z - 10), 20, 20);
-                    break;
-                case ObstacleType.Rock:
-                    model = new TextureModel(
-                        Game1.gameManager.content.Load<Model>(
-                        @"Models/Environment/Rocks/Rock_" + Game1.random.Next(2).ToString()),
-                        Matrix.CreateScale((float)Game1.random.NextDouble() / 10 + 0.9f) * Matrix.CreateRotationY((float)Game1.random.NextDouble() * MathHelper.TwoPi) * Matrix.CreateTranslation(position),
-                        map.LightColor.ToVector4(), 
-                        map.AmbientColor.ToVector4(),
-                        0, 16);
-                    bounds = new Rectangle((int)(position.X - 14), (int)(position.Z - 14), 28, 28);
-                    break;
-                case ObstacleType.Tipi:
-                    model = new TextureModel(
-                        Game1.gameManager.content.Load<Model>(
-                        @"Models/Environment/Tipi/Tipi"),
-                        Matrix.CreateScale((float)Game1.random.NextDouble() / 10 + 0.9f) * Matrix.CreateRotationY((float)Game1.random.NextDouble() * MathHelper.TwoPi) * Matrix.CreateTranslation(position),
-                        map.LightColor.ToVector4(), 
-                        map.AmbientColor.ToVector4(),
-                        0, 16);
-                    bounds = new Rectangle((int)(position.X - 14), (int)(position.Z - 14), 28, 28);
-                    break;
-                case ObstacleType.Fence:
-                    model = new TextureModel(
-                        Game1.gameManager.content.Load<Model>(
-                        @"Models/Environment/Fence/Fence"),
-                        Matrix.CreateTranslation(position),
-                        map.LightColor.ToVector4(), 
-                        map.AmbientColor.ToVector4(),
-                        0, 16);
-                    bounds = new Rectangle((int)(position.X - 10), (int)(position.Z - map.MapSize.Y / 2), 20, map.MapSize.Y);
-                    break;
+                for (int j = 0; j < gridSize.Y; j++)
+                    grid[i, j] = new Node(new Point(i, j), new Point(), new Point(), true);
             }
-            for (
-                int i = bounds.Left / (map.MapSize.X / map.GridSize.X);
-                i < bounds.Right / (map.MapSize.X / map.GridSize.X);
-                i++)
+
+            int cactusiCount;
+
+            if (Game1.gameType.type != Type.Battle)
+                cactusiCount = Game1.random.Next(1, 6);
+            else
+                cactusiCount = Game1.random.Next(0, 4);
+
+            for (int i = 0; i < cactusiCount; i++)
             {
-                for (
-                    int j = bounds.Top / (map.MapSize.Y / map.GridSize.Y);
-                    j < bounds.Bottom / (map.MapSize.Y / map.GridSize.Y);
-                    j++)
+                Vector3 cactusiPosition = new Vector3(Game1.random.Next(40, mapSize.X - 40), 0, Game1.random.Next(40, mapSize.Y - 40));
+
+                bool createCactus = false;
+                bool regenerateCactus = false;
+
+                while (!createCactus)
                 {
-                    map.Grid[i, j].Walkable = false;
-                }
-            }
-        }
+                    regenerateCactus = false;
 
-        public Obstacle(Map map, Vector3 position, Point size, bool fillGrid)
-        {
-            this.map = map;
-            this.position = position;
-            obstacleType = ObstacleType.Building;
-            bounds = new Rectangle(
-                (int)position.X - size.X / 2, (int)position.Z - size.Y / 2,
-                size.X, size.Y);
-            if (fillGrid)
-            {
-                for (
-                    int i = bounds.Left / (map.MapSize.X / map.GridSize.X) - 1;
-                    i <= bounds.Right / (map.MapSize.X / map.GridSize.X) + 1;
-                    ++i)
-                {
-                    for (
-                        int j = bounds.Top / (map.MapSize.Y / map.GridSize.Y) - 1;
-                        j <= bounds.Bottom / (map.MapSize.Y / map.GridSize.Y) + 1;
-                        ++j)
-                    {
-                        if (i < map.GridSize.X && j < map.GridSize.Y && i >= 0 && j >= 0)
-                            map.Grid[i, j].Walkable = false;
-                    }
+                    cactusiPosition = new Vector3(Game1.random.Next(40, mapSize.X - 40), 0, Game1.random.Next(40, mapSize.Y - 40));
+
+                    foreach (Obstacle obstacle in obstacles)
+                        if (Vector3.Distance(cactusiPosition, obstacle.Position) <= 20)
+                            regenerateCactus = true;
+
+                    if ((Math.Abs(cactusiPosition.X - mapSize.X / 2) <= 20 && Game1.gameType.type == Type.Battle) ||
+                        ((Math.Abs(cactusiPosition.Z - 50) <= 20 || Math.Abs(cactusiPosition.Z - (mapSize.Y - 50)) <= 20) && Game1.gameType.type == Type.Railroad) ||
+                        ((Math.Abs(cactusiPosition.X - mapSize.X / 2) <= 60 && Math.Abs(cactusiPosition.Z - mapSize.Y / 2) <= 60) && Game1.gameType.type == Type.Survival))
+                        regenerateCactus = true;
+
+                    if (!regenerateCactus)
+                        createCactus = true;
                 }
+
+                obstacles.Add(new Obstacle(this, cactusiPosition, ObstacleType.Cactus));
             }
+
+            if (Game1.gameType.type != Type.Battle)
+                cactusiCount = Game1.random.Next(1, 6);
+            else
+                cactusiCount = Game1.random.Next(0, 4);
+
+            for (int i = 0; i < cactusiCount; i++)
+            {
+                Vector3 rockPosition = new Vector3(Game1.random.Next(40, mapSize.X - 40), 0, Game1.random.Next(40, mapSize.Y - 40));
+
+                bool createRock = false;
+                bool regenerateRock = false;
+
+                while (!createRock)
+                {
+                    regenerateRock = false;
+
+                    rockPosition = new Vector3(Game1.random.Next(40, mapSize.X - 40), 0, Game1.random.Next(40, mapSize.Y - 40));
+
+                    foreach (Obstacle obstacle in obstacles)
+                        if (Vector3.Distance(rockPosition, obstacle.Position) <= 20)
+                            regenerateRock = true;
+
+                    if ((Math.Abs(rockPosition.X - mapSize.X / 2) <= 20 && Game1.gameType.type == Type.Battle) ||
+                        ((Math.Abs(rockPosition.Z - 50) <= 20 || Math.Abs(rockPosition.Z - (mapSize.Y - 50)) <= 20) && Game1.gameType.type == Type.Railroad) ||
+                        ((Math.Abs(rockPosition.X - mapSize.X / 2) <= 60 && Math.Abs(rockPosition.Z - mapSize.Y / 2) <= 60) && Game1.gameType.type == Type.Survival))
+                        regenerateRock = true;
+
+                    if (!regenerateRock)
+                        createRock = true;
+                }
+
+                obstacles.Add(new Obstacle(this, rockPosition, ObstacleType.Rock));
+            }
+
+            if (Game1.gameType.type != Type.Battle)
+                cactusiCount = Game1.random.Next(1, 4);
+            else
+                cactusiCount = Game1.random.Next(0, 2);
+
+            for (int i = 0; i < cactusiCount; i++)
+            {
+                Vector3 tipiPosition = new Vector3(Game1.random.Next(80, mapSize.X - 80), 0, Game1.random.Next(80, mapSize.Y - 80));
+
+                bool createTipi = false;
+                bool regenerateTipi = false;
+
+                while (!createTipi)
+                {
+                    regenerateTipi = false;
+
+                    tipiPosition = new Vector3(Game1.random.Next(80, mapSize.X - 80), 0, Game1.random.Next(80, mapSize.Y - 80));
+
+                    foreach (Obstacle obstacle in obstacles)
+                        if (Vector3.Distance(tipiPosition, obstacle.Position) <= 20)
+                            regenerateTipi = true;
+
+                    if ((Math.Abs(tipiPosition.X - mapSize.X / 2) <= 20 && Game1.gameType.type == Type.Battle) ||
+                        ((Math.Abs(tipiPosition.Z - 50) <= 20 || Math.Abs(tipiPosition.Z - (mapSize.Y - 50)) <= 20) && Game1.gameType.type == Type.Railroad) ||
+                        ((Math.Abs(tipiPosition.X - mapSize.X / 2) <= 60 && Math.Abs(tipiPosition.Z - mapSize.Y / 2) <= 60) && Game1.gameType.type == Type.Survival))
+                        regenerateTipi = true;
+
+                    if (!regenerateTipi)
+                        createTipi = true;
+                }
+
+                obstacles.Add(new Obstacle(this, tipiPosition, ObstacleType.Tipi));
+            }
+
+            obstacles.Add(new Obstacle(this, new Vector3(0, 0, mapSize.Y / 2), new Point(10, mapSize.Y), false));
+            obstacles.Add(new Obstacle(this, new Vector3(mapSize.X, 0, mapSize.Y / 2), new Point(10, mapSize.Y), false));
+            obstacles.Add(new Obstacle(this, new Vector3(mapSize.X / 2, 0, 0), new Point(mapSize.X, 10), false));
+            obstacles.Add(new Obstacle(this, new Vector3(mapSize.X / 2, 0, mapSize.Y), new Point(mapSize.X, 10), false));
+
+            if (Game1.gameType.type == Type.Battle)
+                obstacles.Add(new Obstacle(this, new Vector3(mapSize.X / 2, 0, mapSize.Y / 2), ObstacleType.Fence));
+
+            units = new List<Unit>();
         }
 
         public void Draw()
         {
-            if (model != null)
-                model.Draw(Game1.camera.View, Game1.camera.Projection);
+            model.Draw(Game1.camera.View, Game1.camera.Projection);
+
+            foreach (Obstacle obstacle in obstacles)
+                obstacle.Draw();
+
+            foreach (Unit unit in units)
+            {
+                if (unit.Active)
+                    unit.Draw();
+            }
         }
 
-        internal class RecieveDamage : Action
+        public void Update(GameTime gameTime)
         {
-            Obstacle obstacle;
-            static Vector4 lightColor;
-            static Vector4 ambientLightColor;
-
-            public RecieveDamage(Obstacle obstacle) : base(3)
+            foreach (Unit unit in units)
             {
-                this.obstacle = obstacle;
-                if (lightColor.Length() == 0)
-                {
-                    lightColor = obstacle.model.LightColor;
-                    ambientLightColor = obstacle.model.AmbientLightColor;
-                }
-                obstacle.model.LightColor = new Color(130, 130, 130).ToVector4();
-                obstacle.model.AmbientLightColor = new Color(130, 130, 130).ToVector4();
-            }
-
-            public override void Delete()
-            {
-                obstacle.model.LightColor = lightColor;
-                obstacle.model.AmbientLightColor = ambientLightColor;
-                base.Delete();
+                if (unit.Active)
+                    unit.Update(gameTime);
             }
         }
     }
