@@ -183,7 +183,7 @@ namespace Cowbots
                     {
                         if (currentPlayer.PlayerType == PlayerType.Player) Game1.gameManager.gameWon = true;
                         else Game1.gameManager.gameWon = false;
-                        Game1.screenManager.screens[18].Show(Transition.Fade, 100);
+                        Game1.screenManager.screens[(int)Screens.GameEnd].Show(Transition.Fade, 100);
                         Game1.gameManager.gameState = GameState.Paused;
                     }
                     else

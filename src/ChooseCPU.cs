@@ -40,19 +40,19 @@ namespace Cowbots {
                     switch((Buttons)selectedIndex) {
                         case Buttons.PlayerVsCPU:
                             Game1.gameType.battleType = BattleType.PlayerVsCPU;
-                            Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[7], Transition.Fade, Transition.Fade, 25, 25);
+                            Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.ChooseDifficulty], Transition.Fade, Transition.Fade, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
                             Game1.soundBank.PlayCue("YesSound");
                             break;
                         case Buttons.PlayerVsPlayer:
                             Game1.gameType.battleType = BattleType.PlayerVsPlayer;
-                            Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[8], Transition.Fade, Transition.Fade, 25, 25);
+                            Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.SelectPlayer], Transition.Fade, Transition.Fade, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
                             Game1.soundBank.PlayCue("YesSound");
                             break;
                     }
                 }
                 else if(gamePadStates[Game1.screenManager.playerIndex].Buttons.B == ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.B == ButtonState.Released ||
                     gamePadStates[Game1.screenManager.playerIndex].Buttons.Back == ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.Back == ButtonState.Released) {
-                    Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[5], Transition.Fade, Transition.Fade, 25, 25);
+                    Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.ChooseGame], Transition.Fade, Transition.Fade, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
                     Game1.soundBank.PlayCue("NoSound");
                 }
             }
@@ -63,7 +63,7 @@ namespace Cowbots {
         private void SelectButton(GamePadState gamePadState) {
             gamePadIterations++;
 
-            if((gamePadState.ThumbSticks.Left.Y >= 0.5f || gamePadState.DPad.Up == ButtonState.Pressed) && gamePadIterations >= 14) {
+            if((gamePadState.ThumbSticks.Left.Y >= 0.5f || gamePadState.DPad.Up == ButtonState.Pressed) && gamePadIterations >= CHANGE_SELECTION_TIME) {
                 if(selectedIndex == 0)
                     selectedIndex = interactiveTexts.Count - 1;
                 else
@@ -76,7 +76,7 @@ namespace Cowbots {
                 gamePadIterations = 0;
                 Game1.soundBank.PlayCue("SelectSound");
             }
-            else if((gamePadState.ThumbSticks.Left.Y <= -0.5f || gamePadState.DPad.Down == ButtonState.Pressed) && gamePadIterations >= 14) {
+            else if((gamePadState.ThumbSticks.Left.Y <= -0.5f || gamePadState.DPad.Down == ButtonState.Pressed) && gamePadIterations >= CHANGE_SELECTION_TIME) {
                 if(selectedIndex == interactiveTexts.Count - 1)
                     selectedIndex = 0;
                 else

@@ -72,7 +72,7 @@ namespace Cowbots
                         gamePadStates[Game1.screenManager.playerIndex].Buttons.Back == ButtonState.Pressed &&
                     previousGamePadStates[Game1.screenManager.playerIndex].Buttons.Back == ButtonState.Released)
                     {
-                        Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.ChooseCPU], Transition.Fade, Transition.Fade, 25, 25);
+                        Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.ChooseCPU], Transition.Fade, Transition.Fade, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
 
                         Game1.soundBank.PlayCue("NoSound");
                     }
@@ -86,7 +86,7 @@ namespace Cowbots
             gamePadIterations++;
 
             if ((gamePadState.ThumbSticks.Left.Y >= .5f || gamePadState.DPad.Up == ButtonState.Pressed) &&
-                gamePadIterations >= 14)
+                gamePadIterations >= CHANGE_SELECTION_TIME)
             {
                 if (selectedIndex == 0)
                     selectedIndex = interactiveTexts.Count - 1;
@@ -102,7 +102,7 @@ namespace Cowbots
                 Game1.soundBank.PlayCue("SelectSound");
             }
             else if ((gamePadState.ThumbSticks.Left.Y <= -.5f || gamePadState.DPad.Down == ButtonState.Pressed) &&
-                gamePadIterations >= 14)
+                gamePadIterations >= CHANGE_SELECTION_TIME)
             {
                 if (selectedIndex == interactiveTexts.Count - 1)
                     selectedIndex = 0;

@@ -44,7 +44,7 @@ namespace Cowbots
                 if (gamePadStates[Game1.screenManager.playerIndex].Buttons.B == ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.B == ButtonState.Released ||
                     gamePadStates[Game1.screenManager.playerIndex].Buttons.Back == ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.Back == ButtonState.Released)
                 {
-                    Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[0], Transition.Fade, Transition.Fade, 25, 25);
+                    Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.MainMenu], Transition.Fade, Transition.Fade, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
                     Game1.soundBank.PlayCue("NoSound");
                 }
             base.Update(gamePadStates, previousGamePadStates, gameTime);

@@ -23,9 +23,9 @@ namespace Cowbots
             {
                 if (gamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Released)
                 {
-                    Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[0], Transition.FadeToBlack, Transition.FadeToBlack, 100, 100);
-                    Game1.screenManager.screens[1].Show(Transition.Fade, 100);
-                    Game1.screenManager.screens[10].Hide(Transition.Fade, 1);
+                    Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.MainMenu], Transition.FadeToBlack, Transition.FadeToBlack, 100, 100);
+                    Game1.screenManager.screens[(int)Screens.MenuScene].Show(Transition.Fade, 100);
+                    Game1.screenManager.screens[(int)Screens.EmptyScreen].Hide(Transition.Fade, 1);
                     Game1.screenManager.secondPlayer = -1;
 
                     // Play sound

@@ -87,8 +87,8 @@ namespace Cowbots
                 {
                     if (PopUp.answer == Answer.Yes)
                     {
-                        Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[0], Transition.FadeToBlack, Transition.FadeToBlack, 100, 100); Game1.screenManager.screens[1].Show(Transition.Fade, 100);
-                        Game1.screenManager.screens[10].Hide(Transition.Fade, 1);
+                        Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.MainMenu], Transition.FadeToBlack, Transition.FadeToBlack, 100, 100); Game1.screenManager.screens[(int)Screens.MenuScene].Show(Transition.Fade, 100);
+                        Game1.screenManager.screens[(int)Screens.EmptyScreen].Hide(Transition.Fade, 1);
                         Game1.screenManager.secondPlayer = -1;
                     }
                     if (PopUp.answer != Answer.Null)
@@ -135,8 +135,8 @@ namespace Cowbots
 
                         else
                         {
-                            Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[0], Transition.FadeToBlack, Transition.FadeToBlack, 100, 100); Game1.screenManager.screens[1].Show(Transition.Fade, 100);
-                            Game1.screenManager.screens[10].Hide(Transition.Fade, 1);
+                            Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.MainMenu], Transition.FadeToBlack, Transition.FadeToBlack, 100, 100); Game1.screenManager.screens[(int)Screens.MenuScene].Show(Transition.Fade, 100);
+                            Game1.screenManager.screens[(int)Screens.EmptyScreen].Hide(Transition.Fade, 1);
                             Game1.screenManager.secondPlayer = -1;
                         }
                     }
@@ -153,7 +153,7 @@ namespace Cowbots
         {
             gamePadIterations++;
 
-            if ((gamePadState.ThumbSticks.Left.Y >= 0.5f || gamePadState.DPad.Up == ButtonState.Pressed) && gamePadIterations >= 14)
+            if ((gamePadState.ThumbSticks.Left.Y >= 0.5f || gamePadState.DPad.Up == ButtonState.Pressed) && gamePadIterations >= CHANGE_SELECTION_TIME)
             {
                 if (selectedIndex == 0) selectedIndex = interactiveTexts.Count - 1;
                 else selectedIndex--;
@@ -165,7 +165,7 @@ namespace Cowbots
                 Game1.soundBank.PlayCue("SelectSound");
             }
             else
-                if ((gamePadState.ThumbSticks.Left.Y <= -0.5f || gamePadState.DPad.Down == ButtonState.Pressed) && gamePadIterations >= 14)
+                if ((gamePadState.ThumbSticks.Left.Y <= -0.5f || gamePadState.DPad.Down == ButtonState.Pressed) && gamePadIterations >= CHANGE_SELECTION_TIME)
                 {
                     if (selectedIndex == interactiveTexts.Count - 1) selectedIndex = 0;
                     else selectedIndex++;

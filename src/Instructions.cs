@@ -17,7 +17,7 @@ namespace Cowbots
             {
                 if (gamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Released)
                 {
-                    Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[13], Transition.FadeToBlack, Transition.FadeToBlack, 25, 25);
+                    Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.InstructionsB], Transition.FadeToBlack, Transition.FadeToBlack, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
 
                     // Play sound
                     Game1.soundBank.PlayCue("YesSound");
@@ -45,7 +45,7 @@ namespace Cowbots
             {
                 if (gamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Released)
                 {
-                    Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[14], Transition.FadeToBlack, Transition.FadeToBlack, 25, 25);
+                    Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.InstructionsC], Transition.FadeToBlack, Transition.FadeToBlack, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
 
                     // Play sound
                     Game1.soundBank.PlayCue("YesSound");
@@ -73,7 +73,7 @@ namespace Cowbots
             {
                 if (gamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Released)
                 {
-                    Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[15], Transition.FadeToBlack, Transition.FadeToBlack, 25, 25);
+                    Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.InstructionsD], Transition.FadeToBlack, Transition.FadeToBlack, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
 
                     // Play sound
                     Game1.soundBank.PlayCue("YesSound");
@@ -108,7 +108,7 @@ namespace Cowbots
             {
                 if (gamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Released)
                 {
-                    Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[16], Transition.FadeToBlack, Transition.FadeToBlack, 25, 25);
+                    Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.InstructionsE], Transition.FadeToBlack, Transition.FadeToBlack, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
 
                     // Play sound
                     Game1.soundBank.PlayCue("YesSound");
@@ -143,7 +143,7 @@ namespace Cowbots
             {
                 if (gamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Released)
                 {
-                    Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[17], Transition.FadeToBlack, Transition.FadeToBlack, 25, 25);
+                    Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.InstructionsF], Transition.FadeToBlack, Transition.FadeToBlack, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
 
                     // Play sound
                     Game1.soundBank.PlayCue("YesSound");
@@ -178,7 +178,7 @@ namespace Cowbots
             {
                 if (gamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Released)
                 {
-                    Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[0], Transition.Fade, Transition.Fade, 25, 25);
+                    Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.MainMenu], Transition.Fade, Transition.Fade, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
 
                     // Play sound
                     Game1.soundBank.PlayCue("YesSound");

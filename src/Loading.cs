@@ -34,7 +34,7 @@ namespace Cowbots
 
                 pictures[1].Bounds = new Rectangle(pictures[0].Bounds.X + 2, pictures[0].Bounds.Y,
                 (int)(((float)Game1.gameManager.loadingProgress / (float)Game1.gameManager.loadingSteps) * (pictures[0].Bounds.Width - 4)), pictures[0].Bounds.Height);
-                if (Game1.gameManager.loadingProgress == Game1.gameManager.loadingSteps) { Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[10], Transition.FadeToBlack, Transition.FadeToBlack, 100, 100); Game1.gameManager.gameState = GameState.Playing; }
+                if (Game1.gameManager.loadingProgress == Game1.gameManager.loadingSteps) { Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.EmptyScreen], Transition.FadeToBlack, Transition.FadeToBlack, 100, 100); Game1.gameManager.gameState = GameState.Playing; }
             }
             else active = false;
 

@@ -61,15 +61,15 @@ namespace Cowbots
                     switch (selectedIndex)
                     {
                         case (int)Buttons.PlayGame:
-                            Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[5], Transition.Fade, Transition.Fade, 25, 25);
+                            Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.ChooseGame], Transition.Fade, Transition.Fade, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
                             Game1.soundBank.PlayCue("YesSound");
                             break;
                         case (int)Buttons.Instructions:
-                            Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[12], Transition.Fade, Transition.Fade, 25, 25);
+                            Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.InstructionsA], Transition.Fade, Transition.Fade, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
                             Game1.soundBank.PlayCue("YesSound");
                             break;
                         case (int)Buttons.Credits:
-                            Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[4], Transition.Fade, Transition.Fade, 25, 25);
+                            Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.Credits], Transition.Fade, Transition.Fade, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
                             Game1.soundBank.PlayCue("YesSound");
                             break;
                         case (int)Buttons.Purchase:
@@ -161,7 +161,7 @@ namespace Cowbots
         {
             gamePadIterations++;
 
-            if ((gamePadState.ThumbSticks.Left.Y >= 0.5f || gamePadState.DPad.Up == ButtonState.Pressed) && gamePadIterations >= 14)
+            if ((gamePadState.ThumbSticks.Left.Y >= 0.5f || gamePadState.DPad.Up == ButtonState.Pressed) && gamePadIterations >= CHANGE_SELECTION_TIME)
             {
                 if (selectedIndex == 0)
                     selectedIndex = interactiveTexts.Count - 1;
@@ -175,7 +175,7 @@ namespace Cowbots
                 gamePadIterations = 0;
                 Game1.soundBank.PlayCue("SelectSound");
             }
-            else if ((gamePadState.ThumbSticks.Left.Y <= -0.5f || gamePadState.DPad.Down == ButtonState.Pressed) && gamePadIterations >= 14)
+            else if ((gamePadState.ThumbSticks.Left.Y <= -0.5f || gamePadState.DPad.Down == ButtonState.Pressed) && gamePadIterations >= CHANGE_SELECTION_TIME)
             {
                 if (selectedIndex == interactiveTexts.Count - 1)
                     selectedIndex = 0;

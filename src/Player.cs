@@ -1035,7 +1035,7 @@ namespace Cowbots
             gamePadIterations++;
 
             if ((gamePadState.ThumbSticks.Left.X >= 0.5f || gamePadState.DPad.Right == ButtonState.Pressed) &&
-                    gamePadIterations >= 14)
+                    gamePadIterations >= Screen.CHANGE_SELECTION_TIME)
             {
                 if (selectedCardIndex == cards.Count - 1)
                     selectedCardIndex = 0;
@@ -1045,7 +1045,7 @@ namespace Cowbots
                 Game1.soundBank.PlayCue("SelectSound");
             }
             else if ((gamePadState.ThumbSticks.Left.X <= -0.5f || gamePadState.DPad.Left == ButtonState.Pressed) &&
-                    gamePadIterations >= 14)
+                    gamePadIterations >= Screen.CHANGE_SELECTION_TIME)
             {
                 if (selectedCardIndex == 0)
                     selectedCardIndex = cards.Count - 1;

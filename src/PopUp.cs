@@ -74,7 +74,7 @@ namespace Cowbots
                 {
                     if (!question)
                     {
-                        if (Game1.screenManager.screens[11].ScreenState == ScreenState.Paused)
+                        if (Game1.screenManager.screens[(int)Screens.GamePause].ScreenState == ScreenState.Paused)
                         {
                             if (gamePadStates[Game1.screenManager.playerIndexPause].Buttons.A == ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndexPause].Buttons.A == ButtonState.Released)
                             {
@@ -93,7 +93,7 @@ namespace Cowbots
                     }
                     else
                     {
-                        if (Game1.screenManager.screens[11].ScreenState == ScreenState.Paused)
+                        if (Game1.screenManager.screens[(int)Screens.GamePause].ScreenState == ScreenState.Paused)
                         {
                             if (gamePadStates[Game1.screenManager.playerIndexPause].Buttons.A == ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndexPause].Buttons.A == ButtonState.Released)
                             {

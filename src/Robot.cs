@@ -770,7 +770,7 @@ namespace Cowbots
                 switch (Game1.gameType.type)
                 {
                     case Cowbots.Type.Railroad:
-                        if (player.PlayerType == PlayerType.Player || (player.PlayerType == PlayerType.CPU && player.Difficulty == 0))
+                        if (player.PlayerType == PlayerType.Player || (player.PlayerType == PlayerType.CPU && player.Difficulty == GameDifficulty.Easy))
                         {
                             if (Game1.random.Next(5) == 0)
                                 targetIndex = -2;
@@ -819,7 +819,7 @@ namespace Cowbots
                             ChooseRandomTarget();
                         break;
                     case Cowbots.Type.Battle:
-                        if (player.PlayerType == PlayerType.Player || player.Difficulty == 0)
+                        if (player.PlayerType == PlayerType.Player || player.Difficulty == GameDifficulty.Easy)
                         {
                             ChooseRandomTarget();
                             if (targetIndex == -1)

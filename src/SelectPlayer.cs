@@ -54,9 +54,9 @@ namespace Cowbots
                 if (gamePadStates[Game1.screenManager.playerIndex].Buttons.B == ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.B == ButtonState.Released || gamePadStates[Game1.screenManager.playerIndex].Buttons.Back == ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.Back == ButtonState.Released)
                 {
                     if (Game1.gameType.type == Type.Survival)
-                        Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[5], Transition.Fade, Transition.Fade, 25, 25);
+                        Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.ChooseGame], Transition.Fade, Transition.Fade, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
                     else
-                        Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[6], Transition.Fade, Transition.Fade, 25, 25);
+                        Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.ChooseCPU], Transition.Fade, Transition.Fade, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
 
                     Game1.screenManager.secondPlayer = -1;
                     Game1.soundBank.PlayCue("NoSound");

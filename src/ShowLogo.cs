@@ -16,8 +16,8 @@ namespace Cowbots
         {
             if (iterations == endValue)
             {
-                Game1.screenManager.ChangeScreen(screen, Game1.screenManager.screens[2], Transition.FadeToBlack, Transition.FadeToBlack, 100, 120);
-                Game1.screenManager.screens[1].Show(Transition.Fade, 1);
+                Game1.screenManager.ChangeScreen(screen, Game1.screenManager.screens[(int)Screens.Splash], Transition.FadeToBlack, Transition.FadeToBlack, 100, 120);
+                Game1.screenManager.screens[(int)Screens.MenuScene].Show(Transition.Fade, 1);
                 Delete();
             }
 

@@ -35,7 +35,7 @@ namespace Cowbots
                 for (int i = 0; i < 4; i++)
                     if (gamePadStates[i].Buttons.Start == ButtonState.Pressed && previousGamePadStates[i].Buttons.Start == ButtonState.Released)
                     {
-                        Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[0], Transition.Fade, Transition.Fade, 50, 50);
+                        Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.MainMenu], Transition.Fade, Transition.Fade, 50, 50);
                         Game1.screenManager.playerIndex = i;
                         Game1.soundBank.PlayCue("YesSound");
                     }

@@ -314,11 +314,11 @@ namespace Cowbots
                 player.Map.Obstacles.Add(new Obstacle(player.Map, position, new Point(20, 20), false));
                 obstacle = player.Map.Obstacles[player.Map.Obstacles.Count - 1];
 
-                rotation = (float)Game1.random.NextDouble() * 3.1415927f * 2f;
+                rotation = (float)Game1.random.NextDouble() * MathHelper.TwoPi;
                 active = true;
             }
 
-            cannonRotation = (float)Game1.random.NextDouble() * 6.28318548f;
+            cannonRotation = (float)Game1.random.NextDouble() * MathHelper.TwoPi;
 
             base.Spawn();
         }
