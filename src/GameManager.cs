@@ -688,11 +688,11 @@ namespace Cowbots
                     resourcesPanels[i].Bounds.Top + 70 + 0,
                     goldIcon[i].Texture.Width, goldIcon[i].Texture.Height);
                 gunIcon[i].Bounds = new Rectangle(resourcesPanels[i].Bounds.Left + 20,
-                    resourcesPanels[i].Bounds.Top + 70 + goldIcon[i].Bounds.Height + GameManager.MAX_PROJECTILES,
+                    resourcesPanels[i].Bounds.Top + 70 + goldIcon[i].Bounds.Height + 10,
                     gunIcon[i].Texture.Width, gunIcon[i].Texture.Height);
                 iconIcon[i].Bounds = new Rectangle(resourcesPanels[i].Bounds.Left + 20,
-                    resourcesPanels[i].Bounds.Top + 70 + goldIcon[i].Bounds.Height + GameManager.MAX_PROJECTILES +
-                        gunIcon[i].Bounds.Height + GameManager.MAX_PROJECTILES,
+                    resourcesPanels[i].Bounds.Top + 70 + goldIcon[i].Bounds.Height + 10 +
+                        gunIcon[i].Bounds.Height + 10,
                     iconIcon[i].Texture.Width, iconIcon[i].Texture.Height);
 
                 gold[i].Position = new Vector2(goldIcon[i].Bounds.Right + 15, goldIcon[i].Bounds.Top - 5);
@@ -864,7 +864,7 @@ namespace Cowbots
 
                 selectPass.Bounds = new Rectangle(
                     GraphicsDevice.Viewport.TitleSafeArea.Center.X - selectPass.Bounds.Width / 2,
-                    cardDescription.Bounds.Bottom + GameManager.MAX_PROJECTILES, selectPass.Bounds.Width, selectPass.Bounds.Height);
+                    cardDescription.Bounds.Bottom + 10, selectPass.Bounds.Width, selectPass.Bounds.Height);
             }
             else
             {
@@ -1110,7 +1110,7 @@ namespace Cowbots
             private Picture cardDescription;
             private Viewport viewport;
             private bool show;
-            private float iteration, iterationD;
+            private float iteration, descriptionIteration;
 
             public ShowArms(Picture arms, Picture cardDescription, bool show, Viewport viewport)
             {
@@ -1123,13 +1123,13 @@ namespace Cowbots
                 {
                     startValue = arms.Bounds.Bottom + Card.Deck[0].Picture.Texture.Height;
                     iteration = startValue;
-                    iterationD = -cardDescription.Bounds.Width;
+                    descriptionIteration = -cardDescription.Bounds.Width;
                 }
                 else
                 {
                     startValue = viewport.TitleSafeArea.Bottom;
                     iteration = startValue;
-                    iterationD = cardDescription.Bounds.Top;
+                    descriptionIteration = cardDescription.Bounds.Top;
                 }
                 Game1.gameManager.cardsActive = false;
             }
@@ -1140,12 +1140,12 @@ namespace Cowbots
                     if (show)
                     {
                         iteration -= (arms.Bounds.Bottom + Card.Deck[0].Picture.Texture.Height - viewport.TitleSafeArea.Bottom) / 50f;
-                        iterationD += (viewport.TitleSafeArea.Top - cardDescription.Bounds.Top) / 10f;
+                        descriptionIteration += (viewport.TitleSafeArea.Top - cardDescription.Bounds.Top) / 10f;
                     }
                     else
                     {
                         iteration += (arms.Bounds.Bottom + Card.Deck[0].Picture.Texture.Height - viewport.TitleSafeArea.Bottom) / 50f;
-                        iterationD -= (viewport.TitleSafeArea.Top - cardDescription.Bounds.Top + GameManager.MAX_PROJECTILES) / 10f;
+                        descriptionIteration -= (viewport.TitleSafeArea.Top - cardDescription.Bounds.Top + 10) / 10f;
                     }
 
 
@@ -1157,14 +1157,14 @@ namespace Cowbots
                     {
                         arms.Bounds = new Rectangle(0, (int)iteration,
                             arms.Bounds.Width, arms.Bounds.Height);
-                        cardDescription.Bounds = new Rectangle(cardDescription.Bounds.X, (int)iterationD,
+                        cardDescription.Bounds = new Rectangle(cardDescription.Bounds.X, (int)descriptionIteration,
                             cardDescription.Bounds.Width, cardDescription.Bounds.Height);
                     }
                     else
                     {
                         arms.Bounds = new Rectangle(0, (int)iteration - (arms.Bounds.Height - 1),
                             arms.Bounds.Width, arms.Bounds.Height);
-                        cardDescription.Bounds = new Rectangle(cardDescription.Bounds.X, (int)iterationD,
+                        cardDescription.Bounds = new Rectangle(cardDescription.Bounds.X, (int)descriptionIteration,
                             cardDescription.Bounds.Width, cardDescription.Bounds.Height);
                     }
 

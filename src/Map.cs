@@ -83,16 +83,16 @@ namespace Cowbots
                     grid[i, j] = new Node(new Point(i, j), new Point(), new Point(), true);
             }
 
-            int cactusiCount;
+            int obstacleCount;
 
             if (Game1.gameType.type != Type.Battle)
-                cactusiCount = Game1.random.Next(1, 6);
+                obstacleCount = Game1.random.Next(1, 6);
             else
-                cactusiCount = Game1.random.Next(0, 4);
+                obstacleCount = Game1.random.Next(0, 4);
 
-            for (int i = 0; i < cactusiCount; i++)
+            for (int i = 0; i < obstacleCount; i++)
             {
-                Vector3 cactusiPosition = new Vector3(Game1.random.Next(40, mapSize.X - 40), 0, Game1.random.Next(40, mapSize.Y - 40));
+                Vector3 cactusPosition = new Vector3(Game1.random.Next(40, mapSize.X - 40), 0, Game1.random.Next(40, mapSize.Y - 40));
 
                 bool createCactus = false;
                 bool regenerateCactus = false;
@@ -101,30 +101,30 @@ namespace Cowbots
                 {
                     regenerateCactus = false;
 
-                    cactusiPosition = new Vector3(Game1.random.Next(40, mapSize.X - 40), 0, Game1.random.Next(40, mapSize.Y - 40));
+                    cactusPosition = new Vector3(Game1.random.Next(40, mapSize.X - 40), 0, Game1.random.Next(40, mapSize.Y - 40));
 
                     foreach (Obstacle obstacle in obstacles)
-                        if (Vector3.Distance(cactusiPosition, obstacle.Position) <= 20)
+                        if (Vector3.Distance(cactusPosition, obstacle.Position) <= 20)
                             regenerateCactus = true;
 
-                    if ((Math.Abs(cactusiPosition.X - mapSize.X / 2) <= 20 && Game1.gameType.type == Type.Battle) ||
-                        ((Math.Abs(cactusiPosition.Z - 50) <= 20 || Math.Abs(cactusiPosition.Z - (mapSize.Y - 50)) <= 20) && Game1.gameType.type == Type.Railroad) ||
-                        ((Math.Abs(cactusiPosition.X - mapSize.X / 2) <= 60 && Math.Abs(cactusiPosition.Z - mapSize.Y / 2) <= 60) && Game1.gameType.type == Type.Survival))
+                    if ((Math.Abs(cactusPosition.X - mapSize.X / 2) <= 20 && Game1.gameType.type == Type.Battle) ||
+                        ((Math.Abs(cactusPosition.Z - 50) <= 20 || Math.Abs(cactusPosition.Z - (mapSize.Y - 50)) <= 20) && Game1.gameType.type == Type.Railroad) ||
+                        ((Math.Abs(cactusPosition.X - mapSize.X / 2) <= 60 && Math.Abs(cactusPosition.Z - mapSize.Y / 2) <= 60) && Game1.gameType.type == Type.Survival))
                         regenerateCactus = true;
 
                     if (!regenerateCactus)
                         createCactus = true;
                 }
 
-                obstacles.Add(new Obstacle(this, cactusiPosition, ObstacleType.Cactus));
+                obstacles.Add(new Obstacle(this, cactusPosition, ObstacleType.Cactus));
             }
 
             if (Game1.gameType.type != Type.Battle)
-                cactusiCount = Game1.random.Next(1, 6);
+                obstacleCount = Game1.random.Next(1, 6);
             else
-                cactusiCount = Game1.random.Next(0, 4);
+                obstacleCount = Game1.random.Next(0, 4);
 
-            for (int i = 0; i < cactusiCount; i++)
+            for (int i = 0; i < obstacleCount; i++)
             {
                 Vector3 rockPosition = new Vector3(Game1.random.Next(40, mapSize.X - 40), 0, Game1.random.Next(40, mapSize.Y - 40));
 
@@ -154,11 +154,11 @@ namespace Cowbots
             }
 
             if (Game1.gameType.type != Type.Battle)
-                cactusiCount = Game1.random.Next(1, 4);
+                obstacleCount = Game1.random.Next(1, 4);
             else
-                cactusiCount = Game1.random.Next(0, 2);
+                obstacleCount = Game1.random.Next(0, 2);
 
-            for (int i = 0; i < cactusiCount; i++)
+            for (int i = 0; i < obstacleCount; i++)
             {
                 Vector3 tipiPosition = new Vector3(Game1.random.Next(80, mapSize.X - 80), 0, Game1.random.Next(80, mapSize.Y - 80));
 

@@ -355,7 +355,7 @@ namespace Cowbots
 
             // Bullets
             bullets = new List<Projectile>();
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < GameManager.MAX_PROJECTILES; i++)
                 bullets.Add(new Projectile(Game1.gameManager.content.Load<Model>("Models/Particles/Projectiles/Bullet"), 3.5f, false));
             nextBullet = 0;
 
@@ -547,7 +547,7 @@ namespace Cowbots
 
             // Bullets
             bullets = new List<Projectile>();
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < GameManager.MAX_PROJECTILES; i++)
                 bullets.Add(new Projectile(Game1.gameManager.content.Load<Model>("Models/Particles/Projectiles/Bullet"), 3.0f, false));
             nextBullet = 0;
 
@@ -789,13 +789,13 @@ namespace Cowbots
 
                             if (unit.Type == UnitType.Ranger && unit.Hitpoints <= 0 && Game1.gameType.type == Type.Railroad)
                             {
-                                int num = Game1.random.Next(3);
-                                if (num == 0)
+                                int choice = Game1.random.Next(3);
+                                if (choice == 0)
                                 {
                                     new Particle(Game1.gameManager.caravanGold, position + new Vector3(0.0f, 30.0f, 0), Vector3.Zero, new Vector3(0.0f, 0.005f, 0), Vector3.Zero, true, 1.0f, 70, true);
                                     gold += 5;
                                 }
-                                else if (num == 1)
+                                else if (choice == 1)
                                 {
                                     new Particle(Game1.gameManager.caravanGuns, position + new Vector3(0.0f, 30.0f, 0), Vector3.Zero, new Vector3(0.0f, 0.005f, 0), Vector3.Zero, true, 1.0f, 70, true);
                                     guns += 5;
@@ -885,13 +885,13 @@ namespace Cowbots
 
                             if (unit.Type == UnitType.Ranger && unit.Hitpoints <= 0 && Game1.gameType.type == Type.Railroad)
                             {
-                                int num = Game1.random.Next(3);
-                                if (num == 0)
+                                int choice = Game1.random.Next(3);
+                                if (choice == 0)
                                 {
                                     new Particle(Game1.gameManager.caravanGold, position + new Vector3(0.0f, 30.0f, 0), Vector3.Zero, new Vector3(0.0f, 0.005f, 0), Vector3.Zero, true, 1.0f, 70, true);
                                     gold += 5;
                                 }
-                                else if (num == 1)
+                                else if (choice == 1)
                                 {
                                     new Particle(Game1.gameManager.caravanGuns, position + new Vector3(0.0f, 30.0f, 0), Vector3.Zero, new Vector3(0.0f, 0.005f, 0), Vector3.Zero, true, 1.0f, 70, true);
                                     guns += 5;
@@ -1111,11 +1111,11 @@ namespace Cowbots
                             // Include low cost units and abilities first
                             hasPassed = true;
                             Game1.soundBank.PlayCue("SelectCardSound");
-                            int val = 100;
-                            int temp = -1;
+                            int lowestCost = 100;
+                            int cheapestCardIndex = -1;
                             for (int i = 0; i < cards.Count; i++)
                             {
-                                if (cards[i].Cost < val &&
+                                if (cards[i].Cost < lowestCost &&
                                     cards[i].Name != "Railroad" &&
                                     cards[i].Name != "Gold" &&
                                     cards[i].Name != "Guns" &&
@@ -1123,14 +1123,14 @@ namespace Cowbots
                                     cards[i].Name != "MineShaft" &&
                                     cards[i].Name != "Jinx")
                                 {
-                                    val = cards[i].Cost;
-                                    temp = i;
+                                    lowestCost = cards[i].Cost;
+                                    cheapestCardIndex = i;
                                 }
                             }
-                            if (temp == -1)
+                            if (cheapestCardIndex == -1)
                                 return Game1.random.Next(cards.Count);
                             else
-                                return temp;
+                                return cheapestCardIndex;
                         }
 
                         // Choose card

@@ -72,7 +72,7 @@ namespace Cowbots
                                                         Matrix.Identity, player.Map.LightColor.ToVector4(), player.Map.AmbientColor.ToVector4(),
                                                         0, 16));
 
-                    for (int i = 0; i < 10; i++)
+                    for (int i = 0; i < GameManager.MAX_PROJECTILES; i++)
                         bullets.Add(new Projectile(Game1.gameManager.content.Load<Model>("Models/Particles/Projectiles/Bullet_Small"), 3.5f, false));
 
                     deathAnimationLastFrame = 363;
@@ -129,7 +129,7 @@ namespace Cowbots
                                                         Matrix.Identity, player.Map.LightColor.ToVector4(), player.Map.AmbientColor.ToVector4(),
                                                         0, 16));
 
-                    for (int i = 0; i < 10; i++)
+                    for (int i = 0; i < GameManager.MAX_PROJECTILES; i++)
                         bullets.Add(new Projectile(Game1.gameManager.content.Load<Model>("Models/Particles/Projectiles/Bullet_Small"), 3.5f, false));
                     deathAnimationLastFrame = 796;
                     break;
@@ -524,14 +524,14 @@ namespace Cowbots
                 if (Game1.gameType.type == Cowbots.Type.Railroad &&
                     unitType != UnitType.Ranger)
                 {
-                    int i = Game1.random.Next(3);
-                    if (i == 0)
+                    int choice = Game1.random.Next(3);
+                    if (choice == 0)
                     {
                         new Particle(Game1.gameManager.caravanGold, Game1.gameManager.players[player.EnemyPlayerIndex].Position + new Vector3(0, 30, 0), Vector3.Zero, new Vector3(0, .005f, 0),
                                                                                             Vector3.Zero, true, 1, 70, true);
                         Game1.gameManager.players[player.EnemyPlayerIndex].Gold += 5;
                     }
-                    else if (i == 1)
+                    else if (choice == 1)
                     {
                         new Particle(Game1.gameManager.caravanGuns, Game1.gameManager.players[player.EnemyPlayerIndex].Position + new Vector3(0, 30, 0), Vector3.Zero, new Vector3(0, .005f, 0),
                                                                                             Vector3.Zero, true, 1, 70, true);
@@ -615,8 +615,8 @@ namespace Cowbots
             }
             else if (Game1.gameType.battleType == BattleType.PlayersCoop && player.EnemyPlayerIndex != -2)
             {
-                float _rotation = (float)Game1.random.NextDouble() * MathHelper.TwoPi;
-                position = new Vector3((float)(Math.Sin(_rotation) * 40), 0, (float)(Math.Cos(_rotation) * 40)) +
+                float angle = (float)Game1.random.NextDouble() * MathHelper.TwoPi;
+                position = new Vector3((float)(Math.Sin(angle) * 40), 0, (float)(Math.Cos(angle) * 40)) +
                                     new Vector3(player.Map.MapSize.X / 2, 0, player.Map.MapSize.Y / 2);
                 rotation = (float)Game1.random.NextDouble() * MathHelper.TwoPi;
             }
@@ -655,8 +655,8 @@ namespace Cowbots
         public override void SpawnMineShaft(Unit mineShaft)
         {
             Spawn();
-            float _rotation = (float)Game1.random.NextDouble() * MathHelper.TwoPi;
-            position = new Vector3((float)(Math.Sin(_rotation) * 45), 0, (float)(Math.Cos(_rotation) * 45)) + mineShaft.Position;
+            float angle = (float)Game1.random.NextDouble() * MathHelper.TwoPi;
+            position = new Vector3((float)(Math.Sin(angle) * 45), 0, (float)(Math.Cos(angle) * 45)) + mineShaft.Position;
             rotation = (float)Game1.random.NextDouble() * MathHelper.TwoPi;
             destination = position;
         }
@@ -689,8 +689,8 @@ namespace Cowbots
                     if (Vector3.Distance(position, destination) > 15)
                     {
                         currentAnimation = Animations.Walk;
-                        float angle2 = Game1.GetAngle(new Vector2(position.X, position.Z), new Vector2(destination.X, destination.Z));
-                        position += new Vector3((float)(Math.Cos(angle2)), 0, (float)(Math.Sin(angle2))) * speed;
+                        float angle = Game1.GetAngle(new Vector2(position.X, position.Z), new Vector2(destination.X, destination.Z));
+                        position += new Vector3((float)(Math.Cos(angle)), 0, (float)(Math.Sin(angle))) * speed;
                     }
                     rotation = Game1.GetAngle(new Vector2(position.Z, position.X), new Vector2(Game1.gameManager.players[player.EnemyPlayerIndex].Position.Z,
                                                                                     Game1.gameManager.players[player.EnemyPlayerIndex].Position.X));
@@ -707,8 +707,8 @@ namespace Cowbots
                     if (Vector3.Distance(position, destination) > 15)
                     {
                         currentAnimation = Animations.Walk;
-                        float angle2 = Game1.GetAngle(new Vector2(position.X, position.Z), new Vector2(destination.X, destination.Z));
-                        position += new Vector3((float)(Math.Cos(angle2)), 0, (float)(Math.Sin(angle2))) * speed;
+                        float angle = Game1.GetAngle(new Vector2(position.X, position.Z), new Vector2(destination.X, destination.Z));
+                        position += new Vector3((float)(Math.Cos(angle)), 0, (float)(Math.Sin(angle))) * speed;
                     }
                     rotation = Game1.GetAngle(new Vector2(position.Z, position.X), new Vector2(player.Map.Units[targetIndex].Position.Z,
                                                                                     player.Map.Units[targetIndex].Position.X));
@@ -726,8 +726,8 @@ namespace Cowbots
                     if (Vector3.Distance(position, destination) > 15)
                     {
                         currentAnimation = Animations.Walk;
-                        float angle2 = Game1.GetAngle(new Vector2(position.X, position.Z), new Vector2(destination.X, destination.Z));
-                        position += new Vector3((float)(Math.Cos(angle2)), 0, (float)(Math.Sin(angle2))) * speed;
+                        float angle = Game1.GetAngle(new Vector2(position.X, position.Z), new Vector2(destination.X, destination.Z));
+                        position += new Vector3((float)(Math.Cos(angle)), 0, (float)(Math.Sin(angle))) * speed;
                     }
                     if (player.EnemyPlayerIndex == 0)
                         rotation = Game1.GetAngle(new Vector2(position.Z, position.X), new Vector2(player.Map.MapSize.Y / 3, 10));
@@ -747,8 +747,8 @@ namespace Cowbots
                     if (Vector3.Distance(position, destination) > 15)
                     {
                         currentAnimation = Animations.Walk;
-                        float angle2 = Game1.GetAngle(new Vector2(position.X, position.Z), new Vector2(destination.X, destination.Z));
-                        position += new Vector3((float)(Math.Cos(angle2)), 0, (float)(Math.Sin(angle2))) * speed;
+                        float angle = Game1.GetAngle(new Vector2(position.X, position.Z), new Vector2(destination.X, destination.Z));
+                        position += new Vector3((float)(Math.Cos(angle)), 0, (float)(Math.Sin(angle))) * speed;
                     }
                     rotation = Game1.GetAngle(new Vector2(position.Z, position.X), new Vector2(targetPlayer.Position.Z,
                                                                                     targetPlayer.Position.X));
@@ -780,7 +780,7 @@ namespace Cowbots
                         else
                         {
                             int index = -1;
-                            bool existsEnemies = false;
+                            bool friendlyCaravan = false;
                             for (int i = 0; i < player.Map.Units.Count; i++)
                             {
                                 if (player.Map.Units[i].Active && player.Map.Units[i].Player.EnemyPlayerIndex != player.EnemyPlayerIndex &&
@@ -788,9 +788,9 @@ namespace Cowbots
                                     index = i;
                                 else if (player.Map.Units[i].Active && player.Map.Units[i].Player.EnemyPlayerIndex == player.EnemyPlayerIndex &&
                                     player.Map.Units[i].Hitpoints > 0 && player.Map.Units[i].Type == UnitType.Caravan)
-                                    existsEnemies = true;
+                                    friendlyCaravan = true;
                             }
-                            if (!existsEnemies && index != -1)
+                            if (!friendlyCaravan && index != -1)
                                 targetIndex = index;
                             else
                             {

@@ -376,17 +376,17 @@ namespace Cowbots
         {
             int index = Game1.random.Next(player.Map.Units.Count);
 
-            bool battleModeValidationCooldown = false;
+            bool hasTarget = false;
 
             foreach (Unit unit in player.Map.Units)
             {
-                if (!battleModeValidationCooldown && unit.Active && unit.Player.EnemyPlayerIndex != player.EnemyPlayerIndex && unit.Hitpoints > 0 && unit.Type != UnitType.MineShaft && 
+                if (!hasTarget && unit.Active && unit.Player.EnemyPlayerIndex != player.EnemyPlayerIndex && unit.Hitpoints > 0 && unit.Type != UnitType.MineShaft && 
                     Vector3.Distance(position, unit.Position) <= attackDistance && (Game1.gameType.battleType != BattleType.PlayersCoop || unit.Player.EnemyPlayerIndex == -2 || player.EnemyPlayerIndex == -2)
                     && !(Game1.gameType.type == Cowbots.Type.Battle && ((player.EnemyPlayerIndex == 0 && unit.Position.X < player.Map.MapSize.X / 2) || (player.EnemyPlayerIndex == 1 && unit.Position.X > player.Map.MapSize.X / 2))))
-                    battleModeValidationCooldown = true;
+                    hasTarget = true;
             }
 
-            if (battleModeValidationCooldown)
+            if (hasTarget)
             {
                 while (!(player.Map.Units[index].Player.EnemyPlayerIndex != player.EnemyPlayerIndex && player.Map.Units[index].Hitpoints > 0 && player.Map.Units[index].Active && player.Map.Units[index].Type != UnitType.MineShaft && 
                     Vector3.Distance(position, player.Map.Units[index].Position) <= attackDistance && (Game1.gameType.battleType != BattleType.PlayersCoop || player.Map.Units[index].Player.EnemyPlayerIndex == -2 || player.EnemyPlayerIndex == -2)
