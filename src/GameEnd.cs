@@ -1,27 +1,32 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+
 namespace Cowbots
 {
     class GameEnd : Screen
     {
-        Microsoft.Xna.Framework.Graphics.Texture2D gameOver, youWon;
+        Texture2D gameOver, youWon;
 
-        public GameEnd(Microsoft.Xna.Framework.Graphics.Viewport viewport)
-            : base(viewport, new Picture(Game1.screenManager.content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Sprites/Screens/GameEnd/GameOver"), Microsoft.Xna.Framework.Vector2.Zero, 0.95f, 255))
+        public GameEnd(Viewport viewport)
+            : base(viewport, new Picture(Game1.screenManager.content.Load<Texture2D>("Sprites/Screens/GameEnd/GameOver"), Vector2.Zero, 0.95f, 255))
         {
-            interactiveTexts.Add(new InteractiveText("Return", Game1.screenManager.content.Load<Microsoft.Xna.Framework.Graphics.SpriteFont>("Fonts/Ghosttown"), new Microsoft.Xna.Framework.Vector2(viewport.TitleSafeArea.Center.X, viewport.TitleSafeArea.Bottom * 0.5f), 0.96f, Microsoft.Xna.Framework.Color.White, true, 0.6f, new Microsoft.Xna.Framework.Color(120, 120, 120)));
+            interactiveTexts.Add(new InteractiveText("Return", Game1.screenManager.content.Load<SpriteFont>("Fonts/Ghosttown"), new Vector2(viewport.TitleSafeArea.Center.X, viewport.TitleSafeArea.Bottom * 0.5f), 0.96f, Color.White, true, 0.6f, new Color(120, 120, 120)));
             interactiveTexts[0].Selected = true;
 
-            gameOver = Game1.screenManager.content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Sprites/Screens/GameEnd/GameOver");
-            youWon = Game1.screenManager.content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Sprites/Screens/GameEnd/YouWon");
+            gameOver = Game1.screenManager.content.Load<Texture2D>("Sprites/Screens/GameEnd/GameOver");
+            youWon = Game1.screenManager.content.Load<Texture2D>("Sprites/Screens/GameEnd/YouWon");
 
             background.Bounds = viewport.Bounds;
             selectedIndex = 0;
         }
 
-        public override void Update(Microsoft.Xna.Framework.Input.GamePadState[] gamePadStates, Microsoft.Xna.Framework.Input.GamePadState[] previousGamePadStates, Microsoft.Xna.Framework.GameTime gameTime)
+        public override void Update(GamePadState[] gamePadStates, GamePadState[] previousGamePadStates, GameTime gameTime)
         {
             if (screenState == ScreenState.Active)
             {
-                if (gamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Released)
+                if (gamePadStates[Game1.screenManager.playerIndex].Buttons.A == ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.A == ButtonState.Released)
                 {
                     Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.MainMenu], Transition.FadeToBlack, Transition.FadeToBlack, 100, 100);
                     Game1.screenManager.screens[(int)Screens.MenuScene].Show(Transition.Fade, 100);
@@ -36,7 +41,7 @@ namespace Cowbots
             base.Update(gamePadStates, previousGamePadStates, gameTime);
         }
 
-        public override void Draw(Microsoft.Xna.Framework.Graphics.SpriteBatch spriteBatch)
+        public override void Draw(SpriteBatch spriteBatch)
         {
             base.Draw(spriteBatch);
         }
@@ -48,7 +53,7 @@ namespace Cowbots
             else
                 background.Texture = gameOver;
 
-            Game1.gameMusic.Stop(Microsoft.Xna.Framework.Audio.AudioStopOptions.Immediate);
+            Game1.gameMusic.Stop(AudioStopOptions.Immediate);
 
             base.Show(transition, time);
         }

@@ -1,21 +1,25 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+
 namespace Cowbots
 {
     class InstructionsA : Screen
     {
-        public InstructionsA(Microsoft.Xna.Framework.Graphics.Viewport viewport)
-            : base(viewport, new Picture(Game1.screenManager.content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Sprites/Screens/Instructions/Instructions_01"), Microsoft.Xna.Framework.Vector2.Zero, 0.8f, 255))
+        public InstructionsA(Viewport viewport)
+            : base(viewport, new Picture(Game1.screenManager.content.Load<Texture2D>("Sprites/Screens/Instructions/Instructions_01"), Vector2.Zero, 0.8f, 255))
         {
-            interactivePictures.Add(new InteractivePicture(Game1.screenManager.content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Sprites/Screens/PopUp/A_Continue"), new Microsoft.Xna.Framework.Vector2(viewport.TitleSafeArea.Center.X, viewport.TitleSafeArea.Bottom - 20), 0.81f, 60, true));
+            interactivePictures.Add(new InteractivePicture(Game1.screenManager.content.Load<Texture2D>("Sprites/Screens/PopUp/A_Continue"), new Vector2(viewport.TitleSafeArea.Center.X, viewport.TitleSafeArea.Bottom - 20), 0.81f, 60, true));
             interactivePictures[0].Selected = true;
             interactivePictures[0].Screen = this;
             background.Bounds = viewport.Bounds;
         }
 
-        public override void Update(Microsoft.Xna.Framework.Input.GamePadState[] gamePadStates, Microsoft.Xna.Framework.Input.GamePadState[] previousGamePadStates, Microsoft.Xna.Framework.GameTime gameTime)
+        public override void Update(GamePadState[] gamePadStates, GamePadState[] previousGamePadStates, GameTime gameTime)
         {
             if (screenState == ScreenState.Active)
             {
-                if (gamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Released)
+                if (gamePadStates[Game1.screenManager.playerIndex].Buttons.A == ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.A == ButtonState.Released)
                 {
                     Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.InstructionsB], Transition.FadeToBlack, Transition.FadeToBlack, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
 
@@ -30,20 +34,20 @@ namespace Cowbots
 
     class InstructionsB : Screen
     {
-        public InstructionsB(Microsoft.Xna.Framework.Graphics.Viewport viewport)
-            : base(viewport, new Picture(Game1.screenManager.content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Sprites/Screens/Instructions/Instructions_02"), Microsoft.Xna.Framework.Vector2.Zero, 0.8f, 255))
+        public InstructionsB(Viewport viewport)
+            : base(viewport, new Picture(Game1.screenManager.content.Load<Texture2D>("Sprites/Screens/Instructions/Instructions_02"), Vector2.Zero, 0.8f, 255))
         {
-            interactivePictures.Add(new InteractivePicture(Game1.screenManager.content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Sprites/Screens/PopUp/A_Continue"), new Microsoft.Xna.Framework.Vector2(viewport.TitleSafeArea.Center.X, viewport.TitleSafeArea.Bottom - 20), 0.81f, 60, true));
+            interactivePictures.Add(new InteractivePicture(Game1.screenManager.content.Load<Texture2D>("Sprites/Screens/PopUp/A_Continue"), new Vector2(viewport.TitleSafeArea.Center.X, viewport.TitleSafeArea.Bottom - 20), 0.81f, 60, true));
             interactivePictures[0].Selected = true;
             interactivePictures[0].Screen = this;
             background.Bounds = viewport.Bounds;
         }
 
-        public override void Update(Microsoft.Xna.Framework.Input.GamePadState[] gamePadStates, Microsoft.Xna.Framework.Input.GamePadState[] previousGamePadStates, Microsoft.Xna.Framework.GameTime gameTime)
+        public override void Update(GamePadState[] gamePadStates, GamePadState[] previousGamePadStates, GameTime gameTime)
         {
             if (screenState == ScreenState.Active)
             {
-                if (gamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Released)
+                if (gamePadStates[Game1.screenManager.playerIndex].Buttons.A == ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.A == ButtonState.Released)
                 {
                     Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.InstructionsC], Transition.FadeToBlack, Transition.FadeToBlack, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
 
@@ -58,20 +62,20 @@ namespace Cowbots
 
     class InstructionsC : Screen
     {
-        public InstructionsC(Microsoft.Xna.Framework.Graphics.Viewport viewport)
-            : base(viewport, new Picture(Game1.screenManager.content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Sprites/Screens/Instructions/Instructions_03"), Microsoft.Xna.Framework.Vector2.Zero, 0.8f, 255))
+        public InstructionsC(Viewport viewport)
+            : base(viewport, new Picture(Game1.screenManager.content.Load<Texture2D>("Sprites/Screens/Instructions/Instructions_03"), Vector2.Zero, 0.8f, 255))
         {
-            interactivePictures.Add(new InteractivePicture(Game1.screenManager.content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Sprites/Screens/PopUp/A_Continue"), new Microsoft.Xna.Framework.Vector2(viewport.TitleSafeArea.Center.X, viewport.TitleSafeArea.Bottom - 20), 0.81f, 60, true));
+            interactivePictures.Add(new InteractivePicture(Game1.screenManager.content.Load<Texture2D>("Sprites/Screens/PopUp/A_Continue"), new Vector2(viewport.TitleSafeArea.Center.X, viewport.TitleSafeArea.Bottom - 20), 0.81f, 60, true));
             interactivePictures[0].Selected = true;
             interactivePictures[0].Screen = this;
             background.Bounds = viewport.Bounds;
         }
 
-        public override void Update(Microsoft.Xna.Framework.Input.GamePadState[] gamePadStates, Microsoft.Xna.Framework.Input.GamePadState[] previousGamePadStates, Microsoft.Xna.Framework.GameTime gameTime)
+        public override void Update(GamePadState[] gamePadStates, GamePadState[] previousGamePadStates, GameTime gameTime)
         {
             if (screenState == ScreenState.Active)
             {
-                if (gamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Released)
+                if (gamePadStates[Game1.screenManager.playerIndex].Buttons.A == ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.A == ButtonState.Released)
                 {
                     Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.InstructionsD], Transition.FadeToBlack, Transition.FadeToBlack, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
 
@@ -93,20 +97,20 @@ namespace Cowbots
 
     class InstructionsD : Screen
     {
-        public InstructionsD(Microsoft.Xna.Framework.Graphics.Viewport viewport)
-            : base(viewport, new Picture(Game1.screenManager.content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Sprites/Screens/Instructions/Instructions_04"), Microsoft.Xna.Framework.Vector2.Zero, 0.8f, 255))
+        public InstructionsD(Viewport viewport)
+            : base(viewport, new Picture(Game1.screenManager.content.Load<Texture2D>("Sprites/Screens/Instructions/Instructions_04"), Vector2.Zero, 0.8f, 255))
         {
-            interactivePictures.Add(new InteractivePicture(Game1.screenManager.content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Sprites/Screens/PopUp/A_Continue"), new Microsoft.Xna.Framework.Vector2(viewport.TitleSafeArea.Center.X, viewport.TitleSafeArea.Bottom - 20), 0.81f, 60, true));
+            interactivePictures.Add(new InteractivePicture(Game1.screenManager.content.Load<Texture2D>("Sprites/Screens/PopUp/A_Continue"), new Vector2(viewport.TitleSafeArea.Center.X, viewport.TitleSafeArea.Bottom - 20), 0.81f, 60, true));
             interactivePictures[0].Selected = true;
             interactivePictures[0].Screen = this;
             background.Bounds = viewport.Bounds;
         }
 
-        public override void Update(Microsoft.Xna.Framework.Input.GamePadState[] gamePadStates, Microsoft.Xna.Framework.Input.GamePadState[] previousGamePadStates, Microsoft.Xna.Framework.GameTime gameTime)
+        public override void Update(GamePadState[] gamePadStates, GamePadState[] previousGamePadStates, GameTime gameTime)
         {
             if (screenState == ScreenState.Active)
             {
-                if (gamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Released)
+                if (gamePadStates[Game1.screenManager.playerIndex].Buttons.A == ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.A == ButtonState.Released)
                 {
                     Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.InstructionsE], Transition.FadeToBlack, Transition.FadeToBlack, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
 
@@ -128,20 +132,20 @@ namespace Cowbots
 
     class InstructionsE : Screen
     {
-        public InstructionsE(Microsoft.Xna.Framework.Graphics.Viewport viewport)
-            : base(viewport, new Picture(Game1.screenManager.content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Sprites/Screens/Instructions/Instructions_05"), Microsoft.Xna.Framework.Vector2.Zero, 0.8f, 255))
+        public InstructionsE(Viewport viewport)
+            : base(viewport, new Picture(Game1.screenManager.content.Load<Texture2D>("Sprites/Screens/Instructions/Instructions_05"), Vector2.Zero, 0.8f, 255))
         {
-            interactivePictures.Add(new InteractivePicture(Game1.screenManager.content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Sprites/Screens/PopUp/A_Continue"), new Microsoft.Xna.Framework.Vector2(viewport.TitleSafeArea.Center.X, viewport.TitleSafeArea.Bottom - 20), 0.81f, 60, true));
+            interactivePictures.Add(new InteractivePicture(Game1.screenManager.content.Load<Texture2D>("Sprites/Screens/PopUp/A_Continue"), new Vector2(viewport.TitleSafeArea.Center.X, viewport.TitleSafeArea.Bottom - 20), 0.81f, 60, true));
             interactivePictures[0].Selected = true;
             interactivePictures[0].Screen = this;
             background.Bounds = viewport.Bounds;
         }
 
-        public override void Update(Microsoft.Xna.Framework.Input.GamePadState[] gamePadStates, Microsoft.Xna.Framework.Input.GamePadState[] previousGamePadStates, Microsoft.Xna.Framework.GameTime gameTime)
+        public override void Update(GamePadState[] gamePadStates, GamePadState[] previousGamePadStates, GameTime gameTime)
         {
             if (screenState == ScreenState.Active)
             {
-                if (gamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Released)
+                if (gamePadStates[Game1.screenManager.playerIndex].Buttons.A == ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.A == ButtonState.Released)
                 {
                     Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.InstructionsF], Transition.FadeToBlack, Transition.FadeToBlack, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
 
@@ -163,20 +167,20 @@ namespace Cowbots
 
     class InstructionsF : Screen
     {
-        public InstructionsF(Microsoft.Xna.Framework.Graphics.Viewport viewport)
-            : base(viewport, new Picture(Game1.screenManager.content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Sprites/Screens/Instructions/Instructions_06"), Microsoft.Xna.Framework.Vector2.Zero, 0.8f, 255))
+        public InstructionsF(Viewport viewport)
+            : base(viewport, new Picture(Game1.screenManager.content.Load<Texture2D>("Sprites/Screens/Instructions/Instructions_06"), Vector2.Zero, 0.8f, 255))
         {
-            interactivePictures.Add(new InteractivePicture(Game1.screenManager.content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Sprites/Screens/PopUp/A_Continue"), new Microsoft.Xna.Framework.Vector2(viewport.TitleSafeArea.Center.X, viewport.TitleSafeArea.Bottom - 20), 0.81f, 60, true));
+            interactivePictures.Add(new InteractivePicture(Game1.screenManager.content.Load<Texture2D>("Sprites/Screens/PopUp/A_Continue"), new Vector2(viewport.TitleSafeArea.Center.X, viewport.TitleSafeArea.Bottom - 20), 0.81f, 60, true));
             interactivePictures[0].Selected = true;
             interactivePictures[0].Screen = this;
             background.Bounds = viewport.Bounds;
         }
 
-        public override void Update(Microsoft.Xna.Framework.Input.GamePadState[] gamePadStates, Microsoft.Xna.Framework.Input.GamePadState[] previousGamePadStates, Microsoft.Xna.Framework.GameTime gameTime)
+        public override void Update(GamePadState[] gamePadStates, GamePadState[] previousGamePadStates, GameTime gameTime)
         {
             if (screenState == ScreenState.Active)
             {
-                if (gamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.A == Microsoft.Xna.Framework.Input.ButtonState.Released)
+                if (gamePadStates[Game1.screenManager.playerIndex].Buttons.A == ButtonState.Pressed && previousGamePadStates[Game1.screenManager.playerIndex].Buttons.A == ButtonState.Released)
                 {
                     Game1.screenManager.ChangeScreen(this, Game1.screenManager.screens[(int)Screens.MainMenu], Transition.Fade, Transition.Fade, CHANGE_SCREEN_TIME, CHANGE_SCREEN_TIME);
 

@@ -1,3 +1,6 @@
+using System;
+using Microsoft.Xna.Framework;
+
 namespace Cowbots
 {
 
@@ -10,7 +13,7 @@ namespace Cowbots
         int g, h, f;
         bool walkable;
         Node parent;
-        Microsoft.Xna.Framework.Point position;
+        Point position;
         #endregion
 
         #region Properties
@@ -42,17 +45,17 @@ namespace Cowbots
             set { parent = value; }
         }
 
-        public Microsoft.Xna.Framework.Point Position
+        public Point Position
         {
             get { return position; }
         }
         #endregion
 
         #region Constructors
-        public Node(Microsoft.Xna.Framework.Point position, Microsoft.Xna.Framework.Point target, Microsoft.Xna.Framework.Point startPoint, bool walkable)
+        public Node(Point position, Point target, Point startPoint, bool walkable)
         {
             this.position = position;
-            h = (System.Math.Abs(target.X - position.X) + System.Math.Abs(target.Y - position.Y)) * 10;
+            h = (Math.Abs(target.X - position.X) + Math.Abs(target.Y - position.Y)) * 10;
             parent = null;
             this.walkable = walkable;
         }
@@ -69,9 +72,9 @@ namespace Cowbots
             this.parent = parent;
         }
 
-        public void CalculateH(Microsoft.Xna.Framework.Point target)
+        public void CalculateH(Point target)
         {
-            h = (System.Math.Abs(target.X - position.X) + System.Math.Abs(target.Y - position.Y)) * 10;
+            h = (Math.Abs(target.X - position.X) + Math.Abs(target.Y - position.Y)) * 10;
         }
 
         public void CalculateF()

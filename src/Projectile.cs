@@ -1,3 +1,7 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
 namespace Cowbots
 {
     class Projectile
@@ -10,7 +14,7 @@ namespace Cowbots
         #endregion
 
         #region Properties
-        public Microsoft.Xna.Framework.Vector3 Position
+        public Vector3 Position
         {
             get { return particle.Position; }
         }
@@ -34,9 +38,9 @@ namespace Cowbots
         }
         #endregion
         #region Constructors
-        public Projectile(Microsoft.Xna.Framework.Graphics.Model model, float speed, bool smoke)
+        public Projectile(Model model, float speed, bool smoke)
         {
-            particle = new Particle(model, Microsoft.Xna.Framework.Vector3.Zero, Microsoft.Xna.Framework.Vector3.Zero, Microsoft.Xna.Framework.Vector3.Zero, Microsoft.Xna.Framework.Vector3.Zero, false, 0f, -1);
+            particle = new Particle(model, Vector3.Zero, Vector3.Zero, Vector3.Zero, Vector3.Zero, false, 0f, -1);
             this.speed = speed;
             smokeIterations = 0;
             this.smoke = smoke;
@@ -53,15 +57,15 @@ namespace Cowbots
                 if (smokeIterations == 5)
                 {
                     smokeIterations = 0;
-                    new Particle(Game1.gameManager.smoke, particle.Position, Microsoft.Xna.Framework.Vector3.Zero, new Microsoft.Xna.Framework.Vector3(0, 0.005f, 0), Microsoft.Xna.Framework.Vector3.Zero, true, 1, 40, true);
-                    Particle.Particles[Particle.Particles.Count - 1].Scale = new Microsoft.Xna.Framework.Vector3(0.1f);
-                    Particle.Particles[Particle.Particles.Count - 1].ScaleVelocity = new Microsoft.Xna.Framework.Vector3(0.03f);
+                    new Particle(Game1.gameManager.smoke, particle.Position, Vector3.Zero, new Vector3(0, 0.005f, 0), Vector3.Zero, true, 1, 40, true);
+                    Particle.Particles[Particle.Particles.Count - 1].Scale = new Vector3(0.1f);
+                    Particle.Particles[Particle.Particles.Count - 1].ScaleVelocity = new Vector3(0.03f);
                     Particle.Particles[Particle.Particles.Count - 1].DrawPriority = 2;
                     Particle.Particles[Particle.Particles.Count - 1].RandomRotation = true;
                 }
             }
 
-            if (Microsoft.Xna.Framework.Vector3.Distance(particle.Position, new Microsoft.Xna.Framework.Vector3(Game1.gameManager.players[0].Map.MapSize.X / 2, 0, Game1.gameManager.players[0].Map.MapSize.Y / 2)) >= Game1.gameManager.players[0].Map.MapSize.X)
+            if (Vector3.Distance(particle.Position, new Vector3(Game1.gameManager.players[0].Map.MapSize.X / 2, 0, Game1.gameManager.players[0].Map.MapSize.Y / 2)) >= Game1.gameManager.players[0].Map.MapSize.X)
                 active = false;
         }
 
@@ -70,22 +74,22 @@ namespace Cowbots
             particle.Update();
         }
 
-        public void Shoot(Microsoft.Xna.Framework.Vector3 position, float rotation)
+        public void Shoot(Vector3 position, float rotation)
         {
             particle.Position = position;
             this.rotation = rotation;
-            particle.Velocity = new Microsoft.Xna.Framework.Vector3((float)System.Math.Sin(rotation) * speed, 0, (float)System.Math.Cos(rotation) * speed);
-            particle.Rotation = new Microsoft.Xna.Framework.Vector3(rotation + (float)System.Math.PI / 2, 0, (float)System.Math.PI / 2);
+            particle.Velocity = new Vector3((float)Math.Sin(rotation) * speed, 0, (float)Math.Cos(rotation) * speed);
+            particle.Rotation = new Vector3(rotation + (float)Math.PI / 2, 0, (float)Math.PI / 2);
             particle.Alpha = 1f;
             active = true;
         }
 
-        public void Shoot(Microsoft.Xna.Framework.Vector3 position, float rotation, float heightRotation)
+        public void Shoot(Vector3 position, float rotation, float heightRotation)
         {
             particle.Position = position;
             this.rotation = rotation;
-            particle.Velocity = new Microsoft.Xna.Framework.Vector3((float)System.Math.Sin(rotation) * (float)System.Math.Sin(heightRotation) * speed, (float)System.Math.Cos(heightRotation) * speed, (float)System.Math.Cos(rotation) * (float)System.Math.Sin(heightRotation) * speed);
-            particle.Rotation = new Microsoft.Xna.Framework.Vector3(rotation + (float)System.Math.PI / 2, 0, (float)System.Math.PI / 2);
+            particle.Velocity = new Vector3((float)Math.Sin(rotation) * (float)Math.Sin(heightRotation) * speed, (float)Math.Cos(heightRotation) * speed, (float)Math.Cos(rotation) * (float)Math.Sin(heightRotation) * speed);
+            particle.Rotation = new Vector3(rotation + (float)Math.PI / 2, 0, (float)Math.PI / 2);
             particle.Alpha = 1f;
             active = true;
         }
