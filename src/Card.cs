@@ -67,10 +67,10 @@ namespace Cowbots
                     cardType = CardType.Icons;
                     break;
             }
-            cost = int.Parse(reader.ReadLine().ToString(CultureInfo.InvariantCulture));
-            descriptionFirstLine = reader.ReadLine().ToString(CultureInfo.InvariantCulture);
-            descriptionSecondLine = reader.ReadLine().ToString(CultureInfo.InvariantCulture);
-            numberInDeck = int.Parse(reader.ReadLine().ToString(CultureInfo.InvariantCulture));
+            cost = int.Parse(reader.ReadLine());
+            descriptionFirstLine = reader.ReadLine();
+            descriptionSecondLine = reader.ReadLine();
+            numberInDeck = int.Parse(reader.ReadLine());
 
             reader.Close();
 
@@ -187,7 +187,7 @@ namespace Cowbots
                         Game1.gameManager.gameState = GameState.Paused;
                     }
                     else
-                        Game1.screenManager.ShowPopUp(currentPlayer.RailroadProgress.ToString(CultureInfo.InvariantCulture) + "/".ToString(CultureInfo.InvariantCulture) + "8 of railroad completed.");
+                        Game1.screenManager.ShowPopUp(currentPlayer.RailroadProgress.ToString(CultureInfo.InvariantCulture) + "/8 of railroad completed.");
                     break;
                 case "Upgrade":
                     currentPlayer.Upgrade();

@@ -582,12 +582,12 @@ namespace Cowbots
             resourcesPanels.Add(new Picture(content.Load<Texture2D>("Sprites/Interface/Resources"),
                 Vector2.Zero, 0.910f, 255));
             resourcesPanels[0].Bounds = new Rectangle(GraphicsDevice.Viewport.Bounds.Left - resourcesPanels[0].Texture.Width,
-                (int)(GraphicsDevice.Viewport.TitleSafeArea.Top),
+                GraphicsDevice.Viewport.TitleSafeArea.Top,
                 resourcesPanels[0].Texture.Width, resourcesPanels[0].Texture.Height);
             resourcesPanels.Add(new Picture(content.Load<Texture2D>("Sprites/Interface/Resources"),
                 Vector2.Zero, 0.910f, 255));
             resourcesPanels[1].Bounds = new Rectangle(GraphicsDevice.Viewport.Bounds.Right,
-                (int)(GraphicsDevice.Viewport.TitleSafeArea.Top),
+                GraphicsDevice.Viewport.TitleSafeArea.Top,
                 resourcesPanels[1].Texture.Width, resourcesPanels[1].Texture.Height);
 
             goldIcon = new List<Picture>();
@@ -685,7 +685,7 @@ namespace Cowbots
             for (int i = 0; i < players.Count; i++)
             {
                 goldIcon[i].Bounds = new Rectangle(resourcesPanels[i].Bounds.Left + 20,
-                    resourcesPanels[i].Bounds.Top + 70 + 0,
+                    resourcesPanels[i].Bounds.Top + 70,
                     goldIcon[i].Texture.Width, goldIcon[i].Texture.Height);
                 gunIcon[i].Bounds = new Rectangle(resourcesPanels[i].Bounds.Left + 20,
                     resourcesPanels[i].Bounds.Top + 70 + goldIcon[i].Bounds.Height + 10,
@@ -731,7 +731,7 @@ namespace Cowbots
                     // First card starts at x = pic.Bounds.Width * index
                     players[i].Cards[j].Picture.Position =
                         new Vector2(
-                            j * players[i].Cards[j].Picture.Texture.Width * players[i].Cards.Count / players[i].Cards.Count +
+                            j * players[i].Cards[j].Picture.Texture.Width +
                             GraphicsDevice.Viewport.TitleSafeArea.Center.X -
                             players[i].Cards[j].Picture.Texture.Width * players[i].Cards.Count / 2,
                             arms.Bounds.Bottom - players[i].Cards[j].Picture.Texture.Height);
@@ -977,10 +977,10 @@ namespace Cowbots
                 cardDescription.Texture.Width, cardDescription.Texture.Height);
 
             resourcesPanels[0].Bounds = new Rectangle(GraphicsDevice.Viewport.Bounds.Left - resourcesPanels[0].Texture.Width,
-                (int)(GraphicsDevice.Viewport.TitleSafeArea.Top),
+                GraphicsDevice.Viewport.TitleSafeArea.Top,
                 resourcesPanels[0].Texture.Width, resourcesPanels[0].Texture.Height);
             resourcesPanels[1].Bounds = new Rectangle(GraphicsDevice.Viewport.Bounds.Right,
-                (int)(GraphicsDevice.Viewport.TitleSafeArea.Top),
+                GraphicsDevice.Viewport.TitleSafeArea.Top,
                 resourcesPanels[1].Texture.Width, resourcesPanels[1].Texture.Height);
             resourcesPanels[1].Opacity = 255;
 

@@ -729,10 +729,10 @@ namespace Cowbots
                 if (calumet)
                     speed /= 2.0f;
 
-                velocity.X = (float)Math.Sin((double)bottomRotation) * speed;
-                velocity.Y = (float)Math.Cos((double)bottomRotation) * speed;
-                position.Z += (float)Math.Cos((double)bottomRotation) * speed;
-                position.X += (float)Math.Sin((double)bottomRotation) * speed;
+                velocity.X = (float)Math.Sin(bottomRotation) * speed;
+                velocity.Y = (float)Math.Cos(bottomRotation) * speed;
+                position.Z += (float)Math.Cos(bottomRotation) * speed;
+                position.X += (float)Math.Sin(bottomRotation) * speed;
 
                 if (calumet)
                     speed *= 2.0f;
@@ -1432,7 +1432,7 @@ namespace Cowbots
                             bullets[nextBullet].MoveProjectile();
 
                         new Particle(Game1.gameManager.gunshot_01, position + new Vector3(0.0f, 12.0f, 0) + 
-                            new Vector3((float)Math.Sin((double)topRotation) * 10, 0, (float)Math.Cos((double)topRotation) * 10),
+                            new Vector3((float)Math.Sin(topRotation) * 10, 0, (float)Math.Cos(topRotation) * 10),
                             new Vector3(0.0f, 0.2f, 0), Vector3.Zero, Vector3.Zero, true, 1.0f, 7);
 
                         Game1.soundBank.PlayCue("Pistol");
@@ -1458,7 +1458,7 @@ namespace Cowbots
                         }
 
                         new Particle(Game1.gameManager.gunshot_01, position + new Vector3(0.0f, 12.0f, 0) +
-                            new Vector3((float)Math.Sin((double)topRotation) * 10, 0, (float)Math.Cos((double)topRotation) * 10),
+                            new Vector3((float)Math.Sin(topRotation) * 10, 0, (float)Math.Cos(topRotation) * 10),
                             new Vector3(0.0f, 0.2f, 0), Vector3.Zero, Vector3.Zero, true, 1.0f, 7);
 
                         Game1.soundBank.PlayCue("Shotgun");
@@ -1481,7 +1481,7 @@ namespace Cowbots
                             rockets[nextRocket].MoveProjectile();
 
                         new Particle(Game1.gameManager.gunshot_01, position + new Vector3(0.0f, 12.0f, 0) +
-                            new Vector3((float)Math.Sin((double)topRotation) * 10, 0, (float)Math.Cos((double)topRotation) * 10),
+                            new Vector3((float)Math.Sin(topRotation) * 10, 0, (float)Math.Cos(topRotation) * 10),
                             new Vector3(0.0f, 0.2f, 0), Vector3.Zero, Vector3.Zero, true, 1.0f, 7);
 
                         Game1.soundBank.PlayCue("Rocket");

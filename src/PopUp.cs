@@ -19,7 +19,7 @@ namespace Cowbots
         {
             this.question = question;
 
-            background.Bounds = new Rectangle((int)((viewport.TitleSafeArea.Left + viewport.TitleSafeArea.Center.X) / 2), viewport.TitleSafeArea.Center.Y - 200, viewport.TitleSafeArea.Width / 2, viewport.TitleSafeArea.Height / 4);
+            background.Bounds = new Rectangle((viewport.TitleSafeArea.Left + viewport.TitleSafeArea.Center.X) / 2, viewport.TitleSafeArea.Center.Y - 200, viewport.TitleSafeArea.Width / 2, viewport.TitleSafeArea.Height / 4);
 
             if (!question)
                 interactivePictures.Add(new InteractivePicture(Game1.screenManager.content.Load<Texture2D>("Sprites/Screens/PopUp/A_Continue"), new Vector2(viewport.TitleSafeArea.Center.X, background.Bounds.Bottom - 50), 0.97f, 100, true));
@@ -48,7 +48,7 @@ namespace Cowbots
         {
             question = false;
 
-            background.Bounds = new Rectangle((int)((viewport.TitleSafeArea.Left + viewport.TitleSafeArea.Center.X) / 2), viewport.TitleSafeArea.Center.Y - 200, viewport.TitleSafeArea.Width / 2, viewport.TitleSafeArea.Height / 4);
+            background.Bounds = new Rectangle((viewport.TitleSafeArea.Left + viewport.TitleSafeArea.Center.X) / 2, viewport.TitleSafeArea.Center.Y - 200, viewport.TitleSafeArea.Width / 2, viewport.TitleSafeArea.Height / 4);
 
             interactiveTexts.Add(new InteractiveText(text, Game1.screenManager.content.Load<SpriteFont>("Fonts/Ghosttown"), new Vector2(viewport.TitleSafeArea.Center.X, background.Bounds.Top + 100), 0.97f, 0, true, 0.35f));
             

@@ -303,9 +303,9 @@ namespace Cowbots
                     if (parentIndex > 0)
                         parentIndex--;
                     if (parentIndex >= 0)
-                        destination = new Vector3((float)(pathParents[parentIndex].Position.X * (player.Map.MapSize.X / player.Map.GridSize.X)), 0,
-                                                   (float)(pathParents[parentIndex].Position.Y * (player.Map.MapSize.Y / player.Map.GridSize.Y))) +
-                                                   new Vector3((float)(player.Map.MapSize.X / player.Map.GridSize.X), 0, (float)(player.Map.MapSize.Y / player.Map.GridSize.Y)) / 2f;
+                        destination = new Vector3(pathParents[parentIndex].Position.X * (player.Map.MapSize.X / player.Map.GridSize.X), 0,
+                                                   pathParents[parentIndex].Position.Y * (player.Map.MapSize.Y / player.Map.GridSize.Y)) +
+                                                   new Vector3(player.Map.MapSize.X / player.Map.GridSize.X, 0, player.Map.MapSize.Y / player.Map.GridSize.Y) / 2f;
                 }
             }
 
